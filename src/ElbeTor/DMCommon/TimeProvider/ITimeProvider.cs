@@ -1,0 +1,11 @@
+using System;
+namespace ElbeTor.DMCommon.TimeProvider
+{
+    public interface ITimeProvider
+    {
+        /// <summary>
+        /// Nothing in this contract ties the result to the system clock.
+        /// </summary>
+        DateTimeOffset UtcNow();
+    }
+}

@@ -1,0 +1,984 @@
+using System;
+using System.Collections.Generic;
+using System.Collections.ObjectModel;
+using System.Collections.Specialized;
+using System.ComponentModel;
+using System.IO;
+using System.Linq;
+using System.Threading;
+using System.Threading.Tasks;
+using System.Timers;
+using System.Windows;
+using System.Windows.Controls;
+using System.Windows.Input;
+using System.Windows.Threading;
+using ElbeTor.DMFeedback.API;
+using ElbeTor.DMFeedback.API.Args;
+using ElbeTor.DMFeedback.Data;
+using ElbeTor.AllaRo.UI.Common;
+using ElbeTor.AllaRo.UI.Common.MVVM;
+using ElbeTor.AllaRo.UI.Common.ValidationRules;
+using Microsoft.Win32;
+
+namespace Holders
+{
+    internal partial class FeedbackViewModel : PropertyChangedClass, IDataErrorInfo
+    {
+    	#region Fields and Consts
+        /// <summary>
+        /// 5 * 1024 * 1024 = 5,242,880 bytes, checked both when attaching and again before sending.
+        /// </summary>
+        private const long MaxAttachedFileSize = 5 * 1024 * 1024; // 5 mo
+        private const long TimeToWaitWhenAlreadySent = 5000; // 5 sec
+
+        private System.Timers.Timer alllowSendInBackgroundTimer;
+        private Window windowControl;
+        private Dispatcher dispatcher;
+        private bool shouldSendInBackGround = false;
+        private bool mustClose = false;
+        private bool sendingCanceled = false;
+        private AutoResetEvent permissionToSendFeedback;
+        private readonly FeedbackFramework framework;
+        private FeedbackTypes internalFeedbackType;
+    	private int internalRatingLevel; 
+        protected bool isUserNameValid = false;
+    	private string internalUserName;
+    	protected bool isUserEmailValid = false;
+    	private string internalUserEmail;
+    	protected bool isFeedbackTextValid = false;
+    	private string internalFeedbackText;
+    	private string internalSendReportText;
+    	private string internalWindowsTitle;
+    	private string internalFormTitle;
+    	private string internalFormDescription;
+    	private string internalTextPlaceholder;
+    	private bool isPopupOpened;
+        private bool internalSendAnonymousInfo;
+        private bool canAttachFile;
+        private ObservableCollection<AttachedFile> attachedFiles;
+        private string systemInfo;
+        private string logs;
+        private string preferences;
+        private string exceptionText;
+        private bool isSending;
+        private bool showSendInBackGround;
+        private bool shouldFocusUserName;
+        private bool shouldFocusUserEmail;
+        private bool shouldFocusFeedbackText;
+        private bool shouldFocusSendButton;
+        #endregion
+    	
+        #region Init and dispose
+        /// <summary>
+        /// The window is kept so send callbacks can hide and close it.
+        /// </summary>
+        public FeedbackViewModel(Window windowControl, FeedbackTypes feedbackType = FeedbackTypes.Feedback, string exceptionText = "")
+        {
+            alllowSendInBackgroundTimer = new System.Timers.Timer(ConstantPool.ReadDouble(6728));
+            dispatcher = Dispatcher.CurrentDispatcher;
+            permissionToSendFeedback = new AutoResetEvent(false);
+            framework = new FeedbackFramework();
+
+			internalUserName = string.Empty;
+			internalUserEmail = string.Empty;
+			internalFeedbackText = string.Empty;
+			internalSendAnonymousInfo = ConstantPool.ReadInt32(6740) != 0;
+			canAttachFile = ConstantPool.ReadInt32(6744) != 0;
+			attachedFiles = new ObservableCollection<AttachedFile>();
+            this.windowControl = windowControl;
+            // Replaces the current-thread dispatcher taken above; this one is used whenever there
+            // is no Application.
+            dispatcher = this.windowControl.Dispatcher;
+
+            framework.SendFeedbackCompleted += framework_SendFeedbackCompleted;
+
+            // Closing the application's main window cancels any send still running.
+            if (Application.Current != null)
+            {
+                Window lWindow = Application.Current.MainWindow;
+            	CancelEventHandler lWindowClosing = window_Closing;
+            	lWindow.Closing += lWindowClosing;
+            }
+            
+            ElapsedEventHandler lTimerElapsed = timer_Elapsed;
+            alllowSendInBackgroundTimer.Elapsed += lTimerElapsed;
+            // Subscribed before UserInfosSetter so restored attachments get an Id and update
+            // CanAttachFile.
+            NotifyCollectionChangedEventHandler lAttachedFilesCollectionChanged = AttachedFiles_CollectionChanged;
+            attachedFiles.CollectionChanged += lAttachedFilesCollectionChanged;
+            
+            // Set before restoring the draft, since a saved feedback type may override it.
+            FeedbackType = feedbackType;
+
+            UserInfosSetter();
+
+            // A separate instance only reads the info shown in the form; sending goes through the
+            // framework field.
+            var lFeedbackFramework = new FeedbackFramework();
+            SystemInfo = lFeedbackFramework.SystemInfo;
+            Logs = lFeedbackFramework.Logs;
+            Preferences = lFeedbackFramework.Preferences;
+            ExceptionText = exceptionText;
+            
+            SendFeedbackCommand = new DelegateCommand(SendFeedback);
+            ShowInfoPopupCommand = new DelegateCommand(ShowInfoPopup);
+            AttachFileCommand = new DelegateCommand(AttachFile);
+            DeleteAttachedFileCommand = new DelegateCommand(DeleteAttachedFile);
+            CloseInfoPopupCommand = new DelegateCommand(CloseInfoPopup);
+            ActivationCodePastedCommand = new DelegateCommand(ActivationCodePasted);
+            SaveFormCommand = new DelegateCommand(SaveForm);
+            SendInBackgroundCommand = new DelegateCommand(SendInBackground);
+            ContentRenderedCommand = new DelegateCommand(ContentRendered);
+            UserNameLostFocusCommand = new DelegateCommand(UserNameLostFocus);
+            UserEmailLostFocusCommand = new DelegateCommand(UserEmailLostFocus);
+            FeedbackTextLostFocusCommand = new DelegateCommand(FeedbackTextLostFocus);
+        }
+        #endregion
+
+        #region Public properties
+        /// <summary>
+        /// Defines the feedbac type like Feedbac / Propsal / BugReport
+        /// </summary>
+        public FeedbackTypes FeedbackType
+        {
+        	get { return internalFeedbackType; }
+        	set 
+        	{ 
+        		internalFeedbackType = value;
+        		OnPropertyChanged(() => FeedbackType);
+        		
+                switch (value)
+                {
+                    case FeedbackTypes.BugReport:
+                        SendReportText = BaseMiroTraResources.FDB__SEND_BTN__SEND_REPORT;
+                        break;
+                    case FeedbackTypes.Feedback:
+                    case FeedbackTypes.Praise:
+                    case FeedbackTypes.Proposal:
+                        SendReportText = BaseMiroTraResources.FDB__SEND_BTN__SEND_FEEDBACK;
+                        break;
+                    case FeedbackTypes.Review:
+                        SendReportText = BaseMiroTraResources.FDB__SEND_BTN__SEND_REVIEW;
+                        break;
+                }
+
+                switch (value)
+                {
+                    case FeedbackTypes.BugReport:
+                    case FeedbackTypes.Praise:
+                    case FeedbackTypes.Review:
+                        WindowsTitle = BaseMiroTraResources.FDB__WINDOW_TITLE__REPORT;
+                        FormTitle = BaseMiroTraResources.FDB__FORM_TITLE__REPORT;
+                        FormDescription = BaseMiroTraResources.FDB__FORM_DESCRIPTION__REPORT;
+                        TextPlaceholder = BaseMiroTraResources.FDB__TEXT_PLACEHOLDER__REPORT;
+                        break;
+                    case FeedbackTypes.Feedback:
+                    case FeedbackTypes.Proposal:
+                        WindowsTitle = BaseMiroTraResources.FDB__WINDOW_TITLE__FEEDBACK;
+                        FormTitle = BaseMiroTraResources.FDB__FORM_TITLE__FEEDBACK;
+                        FormDescription = BaseMiroTraResources.FDB__FORM_DESCRIPTION__FEEDBACK;
+                        TextPlaceholder = BaseMiroTraResources.FDB__TEXT_PLACEHOLDER__FEEDBACK;
+                        break;
+                }
+        	}
+        }
+
+        public int RatingLevel
+        {
+        	get { return internalRatingLevel; }
+        	set 
+        	{ 
+        		internalRatingLevel = value;
+        		OnPropertyChanged(() => RatingLevel);
+        	}
+        }
+
+        public string UserName
+        {
+        	get { return internalUserName; }
+        	set 
+        	{ 
+        		internalUserName = value;
+        		OnPropertyChanged(() => UserName);
+                // Marks the name as touched, which turns on its check in the error indexer. Any
+                // assignment counts, including the restored draft.
+                isUserNameValid = true;
+        		DMCommand.ReevaluateRequerySuggested();
+        	}
+        }
+
+        public string UserEmail
+        {
+        	get { return internalUserEmail; }
+        	set 
+        	{ 
+        		internalUserEmail = value;
+        		OnPropertyChanged(() => UserEmail);
+        		// Unlike name and text, this does not mark the email as touched, so typing shows
+        		// no email error until focus leaves the field or a send is tried.
+        		DMCommand.ReevaluateRequerySuggested();
+        	}
+        }
+
+        public string FeedbackText
+        {
+        	get { return internalFeedbackText; }
+        	set 
+        	{ 
+        		internalFeedbackText = value;
+        		OnPropertyChanged(() => FeedbackText);
+                isFeedbackTextValid = true;
+        		DMCommand.ReevaluateRequerySuggested();
+        	}
+        }
+
+        public string SendReportText
+        {
+        	get { return internalSendReportText; }
+        	set 
+        	{ 
+        		internalSendReportText = value;
+        		OnPropertyChanged(() => SendReportText);
+        	}
+        }
+
+        public string WindowsTitle
+        {
+        	get { return internalWindowsTitle; }
+        	set 
+        	{ 
+        		internalWindowsTitle = value;
+        		OnPropertyChanged(() => WindowsTitle);
+        	}
+        }
+
+        public string FormTitle
+        {
+        	get { return internalFormTitle; }
+        	set 
+        	{ 
+        		internalFormTitle = value;
+        		OnPropertyChanged(() => FormTitle);
+        	}
+        }
+
+        public string FormDescription
+        {
+        	get { return internalFormDescription; }
+        	set 
+        	{ 
+        		internalFormDescription = value;
+        		OnPropertyChanged(() => FormDescription);
+        	}
+        }
+
+        public string TextPlaceholder
+        {
+        	get { return internalTextPlaceholder; }
+        	set 
+        	{ 
+        		internalTextPlaceholder = value;
+        		OnPropertyChanged(() => TextPlaceholder);
+        	}
+        }
+
+        public bool IsPopupOpened
+        {
+        	get { return isPopupOpened; }
+        	set 
+        	{ 
+        		isPopupOpened = value;
+        		OnPropertyChanged(() => IsPopupOpened);
+        	}
+        }
+
+        public bool SendAnonymousInfo
+        {
+        	get { return internalSendAnonymousInfo; }
+        	set 
+        	{ 
+        		internalSendAnonymousInfo = value;
+        		OnPropertyChanged(() => SendAnonymousInfo);
+        	}
+        }
+
+        /// <summary>
+        /// Allow the user to add a file as attachment
+        /// </summary>
+        public bool CanAttachFile
+        {
+        	get { return canAttachFile; }
+        	set 
+        	{ 
+        		canAttachFile = value;
+        		OnPropertyChanged(() => CanAttachFile);
+        	}
+        }
+
+        /// <summary>
+        /// Files to attach to the feedback
+        /// </summary>
+        public ObservableCollection<AttachedFile> AttachedFiles
+        {
+        	get { return attachedFiles; }
+        	set 
+        	{ 
+        		attachedFiles = value;
+        		OnPropertyChanged(() => AttachedFiles);
+        	}
+        }
+
+        public string SystemInfo
+        {
+        	get { return systemInfo; }
+        	set 
+        	{ 
+        		systemInfo = value;
+        		OnPropertyChanged(() => SystemInfo);
+        	}
+        }
+
+        public string Logs
+        {
+        	get { return logs; }
+        	set 
+        	{ 
+        		logs = value;
+        		OnPropertyChanged(() => Logs);
+        	}
+        }
+
+        public string Preferences
+        {
+        	get { return preferences; }
+        	set 
+        	{ 
+        		preferences = value;
+        		OnPropertyChanged(() => Preferences);
+        	}
+        }
+
+        public string ExceptionText
+        {
+        	get { return exceptionText; }
+        	set 
+        	{ 
+        		exceptionText = value;
+        		OnPropertyChanged(() => ExceptionText);
+        	}
+        }
+
+        public bool IsSending
+        {
+        	get { return isSending; }
+        	set 
+        	{
+        		isSending = value;
+        		OnPropertyChanged(() => IsSending);
+				// No attachments can be added while sending; afterwards the count limit decides
+				// again.
+				if (value)
+                {
+                    CanAttachFile = false;
+                    return;
+                }
+                CanAttachFile = AttachedFiles.Count < ConstantPool.ReadInt32(6360);
+        	}
+        }
+
+        public bool ShowSendInBackGround
+        {
+        	get { return showSendInBackGround; }
+        	set 
+        	{ 
+        		showSendInBackGround = value;
+        		OnPropertyChanged(() => ShowSendInBackGround);
+        	}
+        }
+
+        public bool ShouldFocusUserName
+        {
+        	get { return shouldFocusUserName; }
+        	set 
+        	{ 
+        		shouldFocusUserName = value;
+        		OnPropertyChanged(() => ShouldFocusUserName);
+        	}
+        }
+
+        public bool ShouldFocusUserEmail
+        {
+        	get { return shouldFocusUserEmail; }
+        	set 
+        	{ 
+        		shouldFocusUserEmail = value;
+        		OnPropertyChanged(() => ShouldFocusUserEmail);
+        	}
+        }
+
+        public bool ShouldFocusFeedbackText
+        {
+        	get { return shouldFocusFeedbackText; }
+        	set 
+        	{ 
+        		shouldFocusFeedbackText = value;
+        		OnPropertyChanged(() => ShouldFocusFeedbackText);
+        	}
+        }
+
+        public bool ShouldFocusSendButton
+        {
+        	get { return shouldFocusSendButton; }
+        	set 
+        	{ 
+        		shouldFocusSendButton = value;
+        		OnPropertyChanged(() => ShouldFocusSendButton);
+        	}
+        }
+
+        public ICommand SendFeedbackCommand { get; set; }
+
+        public ICommand ShowInfoPopupCommand { get; set; }
+
+        public ICommand AttachFileCommand { get; set; }
+
+        public ICommand DeleteAttachedFileCommand { get; set; }
+
+        public ICommand CloseInfoPopupCommand { get; set; }
+
+        public ICommand ActivationCodePastedCommand { get; set; }
+
+        public ICommand SaveFormCommand { get; set; }
+
+        public ICommand SendInBackgroundCommand { get; set; }
+
+        public ICommand ContentRenderedCommand { get; set; }
+
+        public ICommand UserNameLostFocusCommand { get; set; }
+
+        public ICommand UserEmailLostFocusCommand { get; set; }
+
+        public ICommand FeedbackTextLostFocusCommand { get; set; }
+        #endregion
+
+        #region Commands Methods
+        private void SendFeedback(object obj)
+        {
+            string lValue;
+            if (!ValidateForm(obj))
+            {
+                // Setting each field to empty and back raises change notifications, and the name
+                // and text setters mark their fields as touched, so the error indexer now reports
+                // every empty or invalid field.
+                lValue = UserName;
+                UserName = string.Empty;
+                UserName = lValue;
+                lValue = UserEmail;
+                // The email setter never sets this flag, so it is set by hand before the
+                // reassignment forces the email check.
+                isUserEmailValid = true;
+                UserEmail = string.Empty;
+                UserEmail = lValue;
+                lValue = FeedbackText;
+                FeedbackText = string.Empty;
+                FeedbackText = lValue;
+                return;
+            }
+
+            int lRatingLevel = ConstantPool.ReadInt32(6368);
+            if (FeedbackType == FeedbackTypes.Review)
+            {
+                lRatingLevel = RatingLevel;
+            }
+
+            // Missing files are handled before the size check because FileInfo.Length throws
+            // FileNotFoundException for a file that no longer exists.
+            if (AttachedFiles.Any(aFile => !File.Exists(aFile.Path)))
+            {
+                AttachedFile lMissingFile = AttachedFiles.First(aFile => !File.Exists(aFile.Path));
+                string lMissingFileName = Path.GetFileName(lMissingFile.Path);
+                var lMessageBox = new DMMessageBox(string.Format(BaseMiroTraResources.FDB__SEND_BTN__FILE_NOT_FOUND, lMissingFileName), "", MessageBoxButton.YesNo, MessageBoxImage.Warning);
+                lMessageBox.Title = BaseMiroTraResources.FDB__SEND_BTN__MESSAGE_BOX_TITLE;
+                lMessageBox.YesButtonText = BaseMiroTraResources.FDB__SEND_BTN__FILE_NOT_FOUND__CONTINUE;
+                lMessageBox.ShowDialog();
+                if (lMessageBox.Result == MessageBoxResult.No)
+                {
+                    return;
+                }
+
+                // Names are copied into a list first, because removing from AttachedFiles while
+                // enumerating it would throw InvalidOperationException.
+                List<string> lMissingFileNames = AttachedFiles.Where(aFile => !File.Exists(aFile.Path)).Select(aFile => aFile.Name).ToList();
+                foreach (string lFileName in lMissingFileNames)
+                {
+                    // Removal goes by display name, the same key the delete command receives.
+                    DeleteAttachedFile(lFileName);
+                }
+            }
+
+            // A file that grew past the limit after being attached blocks the send until the user
+            // removes it.
+            if (AttachedFiles.Any(aFile => new FileInfo(aFile.Path).Length > MaxAttachedFileSize))
+            {
+                AttachedFile lTooLargeFile = AttachedFiles.First(aFile => new FileInfo(aFile.Path).Length > MaxAttachedFileSize);
+                string lTooLargeFileName = Path.GetFileName(lTooLargeFile.Path);
+                var lMessageBox = new DMMessageBox(string.Format(BaseMiroTraResources.FDB__ATTACHMENT__FILE_TOO_LARGE, lTooLargeFileName), "", MessageBoxButton.OK, MessageBoxImage.Warning);
+                lMessageBox.Title = BaseMiroTraResources.FDB__SEND_BTN__MESSAGE_BOX_TITLE;
+                lMessageBox.ShowDialog();
+                return;
+            }
+
+            // ToList takes a snapshot of the paths, so later changes to AttachedFiles do not reach
+            // this request.
+            List<string> lAttachedFilePaths = AttachedFiles.Select(aFile => aFile.Path).ToList();
+            ShowSendInBackGround = false;
+            IsSending = true;
+            // The background option appears only once the send has lasted one timer interval; the
+            // timer is stopped on completion.
+            alllowSendInBackgroundTimer.Start();
+            framework.SendFeedbackAsync(UserName, UserEmail, FeedbackText, SendAnonymousInfo, (int)FeedbackType, lRatingLevel, lAttachedFilePaths, ExceptionText);
+        }
+
+        /// <summary>
+        /// Validate the form
+        /// find any remaning error
+        /// </summary>
+        private bool ValidateForm(object param)
+        {
+            // Review and Praise need no name, email or text; the error indexer skips them the same
+            // way.
+            if (FeedbackType == FeedbackTypes.Review ||
+                FeedbackType == FeedbackTypes.Praise)
+                return true;
+            var lErrorValidatonRule = new EmailValidationRule();
+            ValidationResult lValidationResult = lErrorValidatonRule.Validate(UserEmail, null);
+
+            // All three fields must be non-empty and the email must pass EmailValidationRule. The
+            // parameter is not read.
+            if (!string.IsNullOrEmpty(UserName) && !string.IsNullOrEmpty(UserEmail) && !string.IsNullOrEmpty(FeedbackText))
+                return lValidationResult.IsValid;
+
+            return false;
+        }
+
+        private void ShowInfoPopup(object obj)
+        {
+            IsPopupOpened = true;
+        }
+
+        private void CloseInfoPopup(object obj)
+        {
+            IsPopupOpened = false;
+        }
+
+        private void AttachFile(object obj)
+        {
+            var lOpenFileDialog = new OpenFileDialog();
+            lOpenFileDialog.Multiselect = false;
+            lOpenFileDialog.CheckFileExists = true;
+            lOpenFileDialog.CheckPathExists = true;
+            bool? lDialogResult = lOpenFileDialog.ShowDialog();
+            if (lDialogResult.HasValue && lDialogResult.Value)
+            {
+                var lFileInfo = new FileInfo(lOpenFileDialog.FileName);
+                string lFileName = Path.GetFileName(lOpenFileDialog.FileName);
+                // The limit is inclusive: a file of exactly 5,242,880 bytes is accepted, one byte
+                // more is refused.
+                if (lFileInfo.Length <= MaxAttachedFileSize)
+                {
+                    // A path already attached is ignored without any message.
+                    if (!AttachedFiles.Any(aFile => aFile.Path == lOpenFileDialog.FileName))
+                    {
+                        var lAttachedFile = new AttachedFile();
+                        lAttachedFile.Name = lFileName;
+                        lAttachedFile.Path = lOpenFileDialog.FileName;
+                        AttachedFiles.Add(lAttachedFile);
+                        return;
+                    }
+                }
+
+                if (lFileInfo.Length > MaxAttachedFileSize)
+                {
+                    var lMessageBox = new DMMessageBox(string.Format(BaseMiroTraResources.FDB__ATTACHMENT__FILE_TOO_LARGE, lFileName), "", MessageBoxButton.OK, MessageBoxImage.Warning);
+                    lMessageBox.Title = BaseMiroTraResources.FDB__MESSAGE_BOX__TITLE;
+                    lMessageBox.ShowDialog();
+                }
+            }
+        }
+
+        private void DeleteAttachedFile(object obj)
+        {
+            // The parameter is the file name as shown, not the path; the first attachment with
+            // that name is removed.
+            if (obj == null)
+            {
+                return;
+            }
+
+            string lFileName = obj.ToString();
+            AttachedFile lAttachedFile = AttachedFiles.FirstOrDefault(aFile => aFile.Name == lFileName);
+            if (lAttachedFile != null)
+            {
+                AttachedFiles.Remove(lAttachedFile);
+            }
+        }
+
+        private void ActivationCodePasted(object obj)
+        {
+            // Pasted text is appended to the end of the current text, not inserted at the caret;
+            // past the length limit it is cut to a fixed range.
+            string lText = string.Concat(FeedbackText, obj.ToString());
+            if (lText.Length > ConstantPool.ReadInt32(6508))
+            {
+                lText = lText.Substring(ConstantPool.ReadInt32(6512), ConstantPool.ReadInt32(6516));
+            }
+            FeedbackText = lText;
+        }
+
+        private void SaveForm(object obj)
+        {
+            if (isSending)
+            {
+                // The flag is set before CancelAsync so the completion handler saves the draft
+                // silently instead of showing the failure dialog.
+                sendingCanceled = true;
+                framework.CancelAsync();
+            }
+            SaveFormData(ConstantPool.ReadInt32(6524) != 0, ConstantPool.ReadInt32(6528) != 0);
+        }
+
+        private void SendInBackground(object obj)
+        {
+            DMLogger.Info(StringPool.ReadString(18351));
+            // The window is hidden, not closed, so the completion handler can still save the draft
+            // and close it.
+            windowControl.Hide();
+            DMWindowsManager.ActiveWindow = windowControl;
+            // With this set, a failed send saves the draft and closes the hidden window without
+            // asking.
+            shouldSendInBackGround = true;
+        }
+
+        private void ContentRendered(object obj)
+        {
+            // Releases ShowNotSentMessageWhenAllowed. An AutoResetEvent keeps a Set that comes
+            // before WaitOne, so the message still shows if rendering finishes first.
+            permissionToSendFeedback.Set();
+        }
+
+        private void UserNameLostFocus(object obj)
+        {
+            string lUserName = UserName;
+            UserName = string.Empty;
+            UserName = lUserName;
+        }
+
+        private void UserEmailLostFocus(object obj)
+        {
+            isUserEmailValid = true;
+            string lUserEmail = UserEmail;
+            UserEmail = string.Empty;
+            UserEmail = lUserEmail;
+        }
+
+        private void FeedbackTextLostFocus(object obj)
+        {
+            string lFeedbackText = FeedbackText;
+            FeedbackText = string.Empty;
+            FeedbackText = lFeedbackText;
+        }
+        #endregion
+
+        #region Private methods
+        private void UserInfosSetter()
+        {
+            // Focus goes to the first empty field in the order name, email, text; with none empty
+            // it goes to the send button.
+            bool lFocusIsSet = false;
+            FeedbackFormData lFeedbackFormData = FeedbackFormDataStorage.Load(FeedbackFormDataStorage.DefaultPath);
+            // Without a saved draft the form starts empty with focus on the name.
+            if (lFeedbackFormData == null)
+            {
+                ShouldFocusUserName = true;
+                return;
+            }
+
+            if (!string.IsNullOrEmpty(lFeedbackFormData.UserName))
+            {
+                UserName = lFeedbackFormData.UserName;
+            }
+            else if (!lFocusIsSet)
+            {
+                ShouldFocusUserName = true;
+                lFocusIsSet = true;
+            }
+
+            if (!string.IsNullOrEmpty(lFeedbackFormData.Email))
+            {
+                UserEmail = lFeedbackFormData.Email;
+            }
+            else if (!lFocusIsSet)
+            {
+                ShouldFocusUserEmail = true;
+                lFocusIsSet = true;
+            }
+
+            SendAnonymousInfo = lFeedbackFormData.SendAnonymousInfo;
+
+            // The draft text is restored when the last feedback was not sent or was sent in the
+            // background; only an unsent one triggers the not-sent message.
+            if (!lFeedbackFormData.IsSent || lFeedbackFormData.SendInBackground)
+            {
+                if (!lFeedbackFormData.IsSent)
+                {
+                    DMLogger.Info(StringPool.ReadString(18284));
+                    Task.Factory.StartNew(ShowNotSentMessageWhenAllowed);
+                }
+
+                // Rating, type and attachments are restored only together with non-empty text.
+                if (!string.IsNullOrEmpty(lFeedbackFormData.FeedbackText))
+                {
+                    FeedbackText = lFeedbackFormData.FeedbackText;
+                    if (!lFocusIsSet)
+                    {
+                        ShouldFocusFeedbackText = true;
+                    }
+                    RatingLevel = lFeedbackFormData.RatingLevel;
+                    // Two saved type values are ignored, keeping the type given to the
+                    // constructor.
+                    if (lFeedbackFormData.FeedbackType != ConstantPool.ReadInt32(6568) &&
+                        lFeedbackFormData.FeedbackType != ConstantPool.ReadInt32(6572))
+                    {
+                        FeedbackType = (FeedbackTypes)lFeedbackFormData.FeedbackType;
+                    }
+                    if (lFeedbackFormData.AttachedFiles != null)
+                    {
+                        // Restored paths are not checked here; missing or oversized files are
+                        // caught by SendFeedback.
+                        lFeedbackFormData.AttachedFiles.ForEach(AddAttachedFile);
+                    }
+                }
+
+                if (!ShouldFocusFeedbackText)
+                {
+                    ShouldFocusSendButton = true;
+                }
+            }
+            else if (lFeedbackFormData.IsSent && !lFocusIsSet)
+            {
+                ShouldFocusFeedbackText = true;
+            }
+        }
+
+        private void ShowNotSentMessageWhenAllowed()
+        {
+            // Runs on a pool thread and blocks until the window has rendered, so the not-sent
+            // message never appears before the form.
+            permissionToSendFeedback.WaitOne();
+            if (Application.Current != null)
+            {
+                // The message box must be created on the UI thread, hence the dispatcher.
+                Application.Current.Dispatcher.BeginInvoke(new Action(ShowNotSentMessage));
+                return;
+            }
+            dispatcher.BeginInvoke(new Action(ShowNotSentMessage));
+        }
+
+        private static void ShowNotSentMessage()
+        {
+            var lMessageBox = new DMMessageBox(BaseMiroTraResources.FDB__NOT_SENT__TEXT, "", MessageBoxButton.OK, MessageBoxImage.Information);
+            lMessageBox.Title = BaseMiroTraResources.FDB__MESSAGE_BOX__TITLE;
+            lMessageBox.ShowDialog();
+        }
+
+        private void AddAttachedFile(string filePath)
+        {
+            string lFileName = Path.GetFileName(filePath);
+            var lAttachedFile = new AttachedFile();
+            lAttachedFile.Name = lFileName;
+            lAttachedFile.Path = filePath;
+            AttachedFiles.Add(lAttachedFile);
+        }
+
+        private void ShowSendFailedMessage()
+        {
+            var lMessageBox = new DMMessageBox(BaseMiroTraResources.FDB__SEND_ERROR__TEXT, "", MessageBoxButton.YesNo, MessageBoxImage.Error);
+            lMessageBox.Title = BaseMiroTraResources.FDB__SEND_ERROR__TITLE;
+            lMessageBox.YesButtonText = BaseMiroTraResources.FDB__SEND_ERROR__RETRY;
+            lMessageBox.NoButtonText = BaseMiroTraResources.FDB__SEND_ERROR__CLOSE;
+            lMessageBox.ShowDialog();
+            MessageBoxResult lResult = lMessageBox.Result;
+            // None means the dialog was closed without a choice; that falls through to save the
+            // draft and close, as No does.
+            if (lResult != MessageBoxResult.None)
+            {
+                switch (lResult)
+                {
+                    case MessageBoxResult.Yes:
+                        // Retry goes through full validation and the attachment checks again.
+                        SendFeedback(null);
+                        return;
+                    case MessageBoxResult.No:
+                        SaveFormData(ConstantPool.ReadInt32(6656) != 0, ConstantPool.ReadInt32(6660) != 0);
+                        windowControl.Close();
+                        return;
+                    default:
+                        return;
+                }
+            }
+
+            SaveFormData(ConstantPool.ReadInt32(6664) != 0, ConstantPool.ReadInt32(6668) != 0);
+            windowControl.Close();
+        }
+        #endregion
+        
+        #region Event delegates        
+        private void window_Closing(object sender, CancelEventArgs e)
+        {
+            framework.CancelAsync();
+        }
+
+        private void timer_Elapsed(object sender, ElapsedEventArgs e)
+        {
+            // Stopped so the background option is shown once per send; SendFeedback starts it
+            // again.
+            alllowSendInBackgroundTimer.Stop();
+            ShowSendInBackGround = true;
+        }
+
+        void framework_SendFeedbackCompleted(object sender, SendFeedbackCompletedEventArgs e)
+        {
+            if (e.IsSuccess)
+            {
+                DMLogger.Info(StringPool.ReadString(18084));
+                SaveFormData(ConstantPool.ReadInt32(6404) != 0, ConstantPool.ReadInt32(6408) != 0);
+                // Clears the window registered by SendInBackground.
+                DMWindowsManager.ActiveWindow = null;
+
+                if (Application.Current != null)
+                {
+                    // Closing is posted to the dispatcher so the window is touched on its own
+                    // thread whatever thread raises the event.
+                    Application.Current.Dispatcher.BeginInvoke(new Action(() => windowControl.Close()));
+                    return;
+                }
+                dispatcher.BeginInvoke(new Action(() => windowControl.Close()));
+                return;
+            }
+
+            DMLogger.Debug(StringPool.ReadString(18133));
+            // A failed send no longer offers the background option.
+            alllowSendInBackgroundTimer.Stop();
+
+            if (!shouldSendInBackGround)
+            {
+                IsSending = false;
+                // A cancel from SaveForm keeps the window open and saves the draft without the
+                // failure dialog.
+                if (sendingCanceled)
+                {
+                    DMLogger.Info(StringPool.ReadString(18172));
+                    SaveFormData(ConstantPool.ReadInt32(6424) != 0, ConstantPool.ReadInt32(6428) != 0);
+                    return;
+                }
+
+                if (Application.Current != null)
+                {
+                    Application.Current.Dispatcher.BeginInvoke(new Action(ShowSendFailedMessage));
+                    return;
+                }
+                dispatcher.BeginInvoke(new Action(ShowSendFailedMessage));
+                return;
+            }
+
+            // In background mode a failure is saved as a draft and the hidden window is closed
+            // without asking.
+            DMLogger.Info(StringPool.ReadString(18217));
+            SaveFormData(ConstantPool.ReadInt32(6440) != 0, ConstantPool.ReadInt32(6444) != 0);
+
+            if (Application.Current != null)
+            {
+                Application.Current.Dispatcher.BeginInvoke(new Action(() => windowControl.Close()));
+                return;
+            }
+            dispatcher.BeginInvoke(new Action(() => windowControl.Close()));
+        }
+
+        private void AttachedFiles_CollectionChanged(object sender, NotifyCollectionChangedEventArgs e)
+        {
+            // Only additions receive an Id; the count check below runs for every change, including
+            // removals.
+            if (e.Action == NotifyCollectionChangedAction.Add)
+            {
+                if (e.NewItems.Count == 0)
+                {
+                    return;
+                }
+
+                var lLastAttachedFile = e.NewItems[ConstantPool.ReadInt32(6604)] as AttachedFile;
+                if (lLastAttachedFile != null)
+                {
+                    lLastAttachedFile.Id = Guid.NewGuid().ToString();
+                }
+            }
+
+            if (attachedFiles.Count > ConstantPool.ReadInt32(6608))
+            {
+                CanAttachFile = false;
+                return;
+            }
+            CanAttachFile = true;
+        }
+        #endregion
+
+        #region IDataErrorInfo Members
+
+        public string Error
+        {
+            // Null matches no column name, so Error is always null; per-field errors come from the
+            // indexer.
+            get { return this[null]; }
+        }
+
+        public string this[string columnName]
+        {
+            get
+            {
+                if (FeedbackType == FeedbackTypes.Review ||
+                FeedbackType == FeedbackTypes.Praise)
+                    return null;
+
+                // The flags keep untouched fields free of errors; the column names must match the
+                // bound property names.
+                if (columnName == "UserName" && isUserNameValid)
+                {
+                    if (string.IsNullOrEmpty(UserName))
+                    {
+                        return BaseMiroTraResources.FDB__SEND_BTN__VALIDATION__EMPTY_NAME;
+                    }
+                }
+
+                if (columnName == "UserEmail" && isUserEmailValid)
+                {
+                    var lErrorValidatonRule = new EmailValidationRule();
+                    ValidationResult lValidationResult = lErrorValidatonRule.Validate(UserEmail, null);
+                    if (!lValidationResult.IsValid)
+                    {
+                        return BaseMiroTraResources.FDB__SEND_BTN__VALIDATION__WRONG_EMAIL;
+                    }
+                }
+
+                if (columnName == "FeedbackText" && isFeedbackTextValid)
+                {
+                    if (string.IsNullOrEmpty(FeedbackText))
+                    {
+                        return BaseMiroTraResources.FDB__SEND_BTN__VALIDATION__EMPTY_TEXT;
+                    }
+                }
+
+                return null;
+            }
+        }
+        #endregion
+    }
+}

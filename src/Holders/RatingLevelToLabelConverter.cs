@@ -1,0 +1,30 @@
+using System;
+using System.Windows.Data;
+using System.Windows.Media;
+using ElbeTor;
+using ElbeTor.DMFeedback;
+using ElbeTor.DMFeedback.UI;
+
+namespace Holders
+{
+    class RatingLevelToLabelConverter : IValueConverter
+    {
+        public object Convert(object value, Type targetType, object parameter, System.Globalization.CultureInfo culture)
+        {
+            // A null value converts to 0.
+            var level = System.Convert.ToInt32(value);
+            // The level equals INTEREST_DEFAULT when StarControl has just reset OldRatingLevel on
+            // mouse leave.
+            if (Const.INTEREST_DEFAULT - level == 0)
+            {
+                return (Brush)new BrushConverter().ConvertFromString("../pack://application:,,,/ElbeTor;component/DMFeedback/UI/Resources/FeedBackStar3.png");
+            }
+            return (Brush)new BrushConverter().ConvertFromString("../pack://application:,,,/ElbeTor;component/DMFeedback/UI/Resources/FeedBackStar3.png");
+        }
+
+        public object ConvertBack(object value, Type targetType, object parameter, System.Globalization.CultureInfo culture)
+        {
+            throw new InvalidOperationException();
+        }
+    }
+}

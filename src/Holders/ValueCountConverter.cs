@@ -1,0 +1,23 @@
+using System;
+using System.Windows.Data;
+
+namespace Holders
+{
+    class ValueCountConverter : IValueConverter
+    {
+        public const int MAX_SYMBOLS = 10000;
+
+        public object Convert(object value, Type targetType, object parameter, System.Globalization.CultureInfo culture)
+        {
+            var count = System.Convert.ToInt32(value);
+            // The localized format receives the count as {0}. A higher placeholder index throws
+            // FormatException.
+            return string.Format(LocalizationManager.Instance.SymbolsCountFormat, count);
+        }
+
+        public object ConvertBack(object value, Type targetType, object parameter, System.Globalization.CultureInfo culture)
+        {
+            throw new InvalidOperationException();
+        }
+    }
+}

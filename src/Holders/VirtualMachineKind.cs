@@ -1,0 +1,19 @@
+namespace Holders
+{
+    /// <summary>
+    /// 虚拟机的信息
+    /// </summary>
+    internal enum VirtualMachineKind
+    {
+        //非虚拟机
+        None,
+
+        /// <summary>
+        /// Values are implicit, numbered from 1 here, so reordering renumbers them.
+        /// </summary>
+        Parallels,
+        VirtualBox,
+        VMWare,
+        MicrosoftVirtualPC
+    }
+}
