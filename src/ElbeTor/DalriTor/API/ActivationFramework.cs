@@ -11,7 +11,6 @@ using System.Runtime.Serialization.Json;
 using System.Windows.Forms;
 using System.Management;
 using ElbeTor.DalriTor.Extensions;
-using ElbeTor.DMXml;
 using System.Xml.Serialization;
 
 namespace ElbeTor.DalriTor.API
@@ -400,7 +399,7 @@ namespace ElbeTor.DalriTor.API
             foreach (string text in commandLineArgs)
             {
                 // The prefix comparison ignores case because both sides are upper-cased.
-                if (text.ToUpper().StartsWith(Constants.URLSchemaPrefix.ToUpper()))
+                if (text.ToUpper().StartsWith(AllaRoSettings.URLActivationSchema.ToUpper()))
                 {
                     return true;
                 }
@@ -415,11 +414,11 @@ namespace ElbeTor.DalriTor.API
             foreach (string text in commandLineArgs)
             {
                 // Only the first matching argument is used, and an empty prefix never matches.
-                if (!string.IsNullOrEmpty(Constants.URLSchemaPrefix) && text.ToUpper().StartsWith(Constants.URLSchemaPrefix.ToUpper()))
+                if (!string.IsNullOrEmpty(AllaRoSettings.URLActivationSchema) && text.ToUpper().StartsWith(AllaRoSettings.URLActivationSchema.ToUpper()))
                 {
                     // Replace is case-sensitive. A prefix typed in a different case passes the
                     // check above but is not removed. Slashes and double quotes are also stripped.
-                    string xml = text.Replace(Constants.URLSchemaPrefix, string.Empty);
+                    string xml = text.Replace(AllaRoSettings.URLActivationSchema, string.Empty);
                     xml = xml.Replace("/", string.Empty);
                     xml = xml.Replace("\"", string.Empty);
 

@@ -22,3 +22,26 @@ namespace ElbeTor.DalriTor.API
         public const int AddToStoreOrIncrementValue = 7790994;
     }
 }
+namespace ElbeTor.DalriTor.API
+{
+    /// <summary>
+    /// The names FindDelegate switches on, each the DelegateType constant that a host passes in.
+    /// </summary>
+    public enum ActivationDelegateType
+    {
+        kDMActivator_Activate = DelegateType.Activate,
+        kDMActivator_IsRegistered = DelegateType.LicenseInformation,
+        kDMActivator_IsTrial = DelegateType.StartTrial,
+        kDMActivator_CheckIfNeedsUpdate = DelegateType.IsActivated,
+        kDMActivator_Destroy = DelegateType.GetTrial,
+        kDMActivator_IsRegisteredVersion = DelegateType.GetStoreLink,
+        kDMActivator_ApplyUpdate = DelegateType.AddToStoreValue,
+        kDMActivator_IsTrialValid = DelegateType.GetStoreValue,
+        kDMActivator_StaticGetStoresInformation = DelegateType.AddToStoreOrIncrementValue,
+        kDMActivator_Create = DelegateType.GetTrialTimeRemained,
+        kDMActivator_ResetActivation_1 = DelegateType.Validate,
+        kDMActivator_ResetActivation_2 = DelegateType.Deactivate,
+        kDMActivator_CleanActivation = DelegateType.RemoveStoreValue,
+        kDMActivator_CleanActivation_1 = DelegateType.GetRawTrialValue
+    }
+}

@@ -14,9 +14,9 @@ namespace ElbeTor.DalriTor.UI.Localization
 	    
 		public static string GetPluralStringForDays(int daysCount,  bool useDays = true, bool useHours = false)
 		{
-			var forms = PluralForms.CMPluralRuleUndefined;
+			var forms = PluralForms.CMPluralRuleUnknown;
 			
-			    // Languages not listed keep CMPluralRuleUndefined, so no case below matches and
+			    // Languages not listed keep CMPluralRuleUnknown, so no case below matches and
 			    // the key stays 0.
 			    if (CultureInfo.CurrentUICulture.TwoLetterISOLanguageName == "ar" 	|| 
 			        CultureInfo.CurrentUICulture.TwoLetterISOLanguageName == "cs" 	|| 
@@ -107,17 +107,17 @@ namespace ElbeTor.DalriTor.UI.Localization
 					var locTypeAttr = attrs2.Any() ? attrs2[0] as LocalisationTypeAttribute : null;
 					if (idAttr != null)
 					{
-						// Entries with Plural set must also match the days and hours flags.
-						// Entries without Plural match on value alone.
-						if (idAttr.Plural != null &&
+						// Inner-text entries must also match the days and hours flags.
+						// Outer-text entries match on value alone.
+						if (idAttr.InnerText &&
 						   locTypeAttr != null &&
-						   locTypeAttr.UseDays == useDays &&
-						   locTypeAttr.UseHours == useHours &&
+						   locTypeAttr.Days == useDays &&
+						   locTypeAttr.Hours == useHours &&
 						   prop.GetValue(null, null).ToString() == day_or_days_key.ToString())
 						{
 							resultStr = LocalizeMethods.GetLocalisedStrings(prop.Name, "", PluralResource.ResourceManager);
 						}
-						if (idAttr.Plural == null &&
+						if (idAttr.OuterText &&
 						   prop.GetValue(null, null).ToString() == day_or_days_key.ToString())
 						{
 							resultStr2 = LocalizeMethods.GetLocalisedStrings(prop.Name, "", PluralResource.ResourceManager);

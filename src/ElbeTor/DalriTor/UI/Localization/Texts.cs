@@ -4,7 +4,6 @@ using System.Reflection;
 using System.IO;
 using System.Xml.Serialization;
 using System.Globalization;
-using ElbeTor.Core.Internal.Utils;
 using ElbeTor;
 
 namespace ElbeTor.DalriTor.UI.Localization
@@ -80,7 +79,7 @@ namespace ElbeTor.DalriTor.UI.Localization
             {
                 if (_current != null)
                     return _current;
-                _current = DalriTorManager.LoadLocalisation();
+                LoadLocalization();
 
                 return _current;
             }

@@ -47,14 +47,6 @@ namespace ElbeTor.AllaRo.UI.Common.Controls
                 new PropertyMetadata(true, OnIsClockwiseChanged));
 
         /// <summary>
-        /// Assigned in Connect for connection id 1 while the XAML loads, so it stays null until
-        /// InitializeComponent has run.
-        /// </summary>
-        internal IndeterminateProgressImage RotatedImg;
-
-        private bool _contentLoaded;
-
-        /// <summary>
         ///     初始化 <see cref="IndeterminateProgressImage" /> 类的新实例.
         /// </summary>
         public IndeterminateProgressImage()
@@ -146,37 +138,11 @@ namespace ElbeTor.AllaRo.UI.Common.Controls
         }
 
         /// <summary>
-        /// InitializeComponent
+        /// Shown, the image turns the way IsClockwise says; hidden, both storyboards stop.
         /// </summary>
-        [DebuggerNonUserCode]
-        public void InitializeComponent()
+        private void RotatedImg_IsVisibleChanged(object sender, DependencyPropertyChangedEventArgs e)
         {
-            if (_contentLoaded) return;
-            _contentLoaded = true;
-            var resourceLocater = new Uri("/ElbeTor.AllaRo.UI.Common;component/controls/indeterminateprogressimage.xaml", UriKind.Relative);
-            Application.LoadComponent(this, resourceLocater);
-        }
-
-        /// <summary>
-        /// Called by LoadComponent for each connection id in the XAML. Id 1 is the element that
-        /// receives the visibility handler.
-        /// </summary>
-        [DebuggerNonUserCode]
-        [EditorBrowsable(EditorBrowsableState.Never)]
-        void System.Windows.Markup.IComponentConnector.Connect(int connectionId, object target)
-        {
-            switch (connectionId)
-            {
-            case 1:
-                this.RotatedImg = ((IndeterminateProgressImage)(target));
-                this.RotatedImg.IsVisibleChanged += new System.Windows.DependencyPropertyChangedEventHandler(this.RotatedImg_IsVisibleChanged);
-                break;
-            // Any other id marks the content as loaded, so InitializeComponent will not load it
-            // again.
-            default:
-                this._contentLoaded = true;
-                break;
-            }
+            RunStoryboard((bool) e.NewValue, IsClockwise);
         }
     }
 }
