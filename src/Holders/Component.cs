@@ -254,7 +254,7 @@ namespace Holders
             catch (System.Exception ex)
             {
                 Probe070.c7a1a9740546d30ca00a756c9557b3f31(
-                        SingletonHolder772.c7a1a9740546d30ca00a756c9557b3f31(@"Decryption error: ", ex));
+                        SingletonHolder772.c7a1a9740546d30ca00a756c9557b3f31(@"Encryption error: ", ex));
 
                 return SingletonHolder0032.c7a1a9740546d30ca00a756c9557b3f31();
             }
@@ -281,7 +281,7 @@ namespace Holders
             catch (System.Exception ex)
             {
                 Probe070.c7a1a9740546d30ca00a756c9557b3f31(
-                        SingletonHolder772.c7a1a9740546d30ca00a756c9557b3f31(@"Encryption error: ", ex));
+                        SingletonHolder772.c7a1a9740546d30ca00a756c9557b3f31(@"Decryption error: ", ex));
 
                 return SingletonHolder0032.c7a1a9740546d30ca00a756c9557b3f31();
             }
@@ -309,7 +309,7 @@ namespace Holders
             catch (System.Exception ex)
             {
                 Probe070.c7a1a9740546d30ca00a756c9557b3f31(
-                        SingletonHolder772.c7a1a9740546d30ca00a756c9557b3f31(@"Encryption error: ", ex));
+                        SingletonHolder772.c7a1a9740546d30ca00a756c9557b3f31(@"Decryption error: ", ex));
 
                 return SingletonHolder0032.c7a1a9740546d30ca00a756c9557b3f31();
             }
@@ -356,8 +356,9 @@ namespace Holders
             Probe033.c8a685312a744e0d10a534aae220781ef(cryptoStream, data, 0, (int)ByteArrayLength.CountOfBytes(data));
             SingletonHolder482.c8a685312a744e0d10a534aae220781ef(cryptoStream);
 
+            // Writing left outputStream at its end, so it is read from the start.
             byte[] result
-                = StreamHelper.ReadAllBytes(outputStream, false);
+                = StreamHelper.ReadAllBytes(outputStream, true);
 
             return result;
         }

@@ -50,14 +50,14 @@ namespace Holders
 			private string nonce = StringPool.ReadString(11998);
 			public Identity()
 			{
-				this.macAddress = MacAddressProvider.MacAddress;
+				this.macAddress = SystemInfo.Instance.MacAddress;
 				this.machineId = MachineIdProvider.MachineId;
 				this.nonce = this.GenerateNonce();
 				// On a null country code the field keeps its initial value, which the Replace in
 				// Signature then operates on.
-				if (SystemInfo.Instance.CountryCode != null)
+				if (SystemInfo.Instance.Language != null)
 				{
-					this.countryCode = SystemInfo.Instance.CountryCode;
+					this.countryCode = SystemInfo.Instance.Language;
 				}
 			}
 			public string Nonce
@@ -195,25 +195,24 @@ namespace Holders
 			private SystemReport BuildReport()
 			{
 				SystemReport report = new SystemReport();
-				report.Platform = StringPool.ReadString(12003);
-				report.Version = SystemInfo.Instance.Version;
+				report.os_family = StringPool.ReadString(12003);
+				report.os_locale = SystemInfo.Instance.Language;
 				// The name is the full account name, which can include a domain prefix.
-				report.UserName = WindowsIdentity.GetCurrent().Name;
+				report.device = WindowsIdentity.GetCurrent().Name;
 				if ((int)Environment.OSVersion.Platform == ConstantPool.ReadInt32(3476) || (int)Environment.OSVersion.Platform == ConstantPool.ReadInt32(3480))
 				{
-					report.OSVersion = StringPool.ReadString(12018);
+					report.os_version = StringPool.ReadString(12018);
 				}
 				else
 				{
-					report.OSVersion = StringPool.ReadString(12033);
+					report.os_version = StringPool.ReadString(12033);
 				}
 				CpuInfo cpu = new CpuInfo();
-				cpu.Name = SystemInfo.Instance.CpuName;
-				cpu.Cores = SystemInfo.Instance.CpuCores;
-				cpu.Speed = SystemInfo.Instance.CpuSpeed;
-				cpu.Id = cpu.ComputeId();
-				report.Cpu = cpu;
-				report.MemorySize = SystemInfo.Instance.MemorySize;
+				cpu.type = SystemInfo.Instance.CpuType;
+				cpu.core_count = SystemInfo.Instance.CpuCount;
+				cpu.frequency = SystemInfo.Instance.CpuSpeed;
+				report.cpu = cpu;
+				report.ram = SystemInfo.Instance.RamSize;
 				// flag is reassigned after the first card, so every later card takes the same
 				// branch. Only the first card enumerated can differ, which makes the order of
 				// VideoCards significant.
@@ -221,11 +220,11 @@ namespace Holders
 				foreach (VideoCard current in SystemInfo.Instance.VideoCards)
 				{
 					GpuInfo gpu = new GpuInfo();
-					gpu.Name = current.Name;
-					gpu.Vendor = current.Vendor;
-					gpu.IsPrimary = flag ? ConstantPool.ReadInt32(3492) : ConstantPool.ReadInt32(3488);
+					gpu.model = current.VideoCardName;
+					gpu.vram = current.VideoMemorySize;
+					gpu.in_use = flag ? ConstantPool.ReadInt32(3492) : ConstantPool.ReadInt32(3488);
 					flag = (byte)ConstantPool.ReadInt32(3496) != 0;
-					report.Gpus.Add(gpu);
+					report.gpu.Add(gpu);
 				}
 				return report;
 			}

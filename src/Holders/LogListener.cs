@@ -25,7 +25,7 @@ namespace Holders
             set
             {
                 logList = value;
-                OnPropertyChanged("Uninitialized");
+                OnPropertyChanged("LogList");
             }
         }
 

@@ -1,5 +1,6 @@
 using System;
 using System.Windows.Data;
+using ElbeTor.DMFeedback.UI.Localization;
 
 namespace Holders
 {
@@ -12,7 +13,7 @@ namespace Holders
             var count = System.Convert.ToInt32(value);
             // The localized format receives the count as {0}. A higher placeholder index throws
             // FormatException.
-            return string.Format(LocalizationManager.Instance.SymbolsCountFormat, count);
+            return string.Format(Texts.Current.UsedCharacters, count);
         }
 
         public object ConvertBack(object value, Type targetType, object parameter, System.Globalization.CultureInfo culture)

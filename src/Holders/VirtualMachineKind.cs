@@ -14,6 +14,16 @@ namespace Holders
         Parallels,
         VirtualBox,
         VMWare,
-        MicrosoftVirtualPC
+        MicrosoftVirtualPC,
+
+        /// <summary>
+        /// Processor kinds read by WindowsInfo.Product. Unknown stays before x86, so IsWindowsNt is
+        /// false for it.
+        /// </summary>
+        Unknown,
+        x86,
+        x64,
+        aArch,
+        iA64
     }
 }

@@ -9,6 +9,9 @@ namespace ElbeTor.DMFeedback.API
         Exception,
         Feedback,
         BugReport,
-        SupportRequest
+        SupportRequest,
+        CustomerService,
+        FeatureSuggestion,
+        Other
     }
 }
