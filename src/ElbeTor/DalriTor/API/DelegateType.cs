@@ -38,10 +38,10 @@ namespace ElbeTor.DalriTor.API
         kDMActivator_ApplyUpdate = DelegateType.AddToStoreValue,
         kDMActivator_IsTrialValid = DelegateType.GetStoreValue,
         kDMActivator_StaticGetStoresInformation = DelegateType.AddToStoreOrIncrementValue,
-        kDMActivator_Create = DelegateType.GetTrialTimeRemained,
+        kDMActivator_Create = DelegateType.RemoveStoreValue,
         kDMActivator_ResetActivation_1 = DelegateType.Validate,
         kDMActivator_ResetActivation_2 = DelegateType.Deactivate,
-        kDMActivator_CleanActivation = DelegateType.RemoveStoreValue,
+        kDMActivator_CleanActivation = DelegateType.GetTrialTimeRemained,
         kDMActivator_CleanActivation_1 = DelegateType.GetRawTrialValue
     }
 }
