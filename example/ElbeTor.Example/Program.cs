@@ -1,22 +1,24 @@
 using System;
 using ElbeTor.AllaRo;
 using ElbeTor.DalriTor.API;
+using ElbeTor.DalriTor.UI;
 
 namespace ElbeTor.Example
 {
     /// <summary>
     /// Does a host program's part: sets the settings and calls the library with the activation key,
-    /// or the URL carrying it, given on the command line.
+    /// or the URL carrying it, given on the command line; "activation" after it opens the window.
     /// </summary>
     internal static class Program
     {
         private const string UrlScheme = "elbetor-example://";
 
+        [STAThread]
         private static int Main(string[] args)
         {
             if (args.Length == 0)
             {
-                Console.WriteLine("usage: ElbeTor.Example <activation key | " + UrlScheme + "KEY>");
+                Console.WriteLine("usage: ElbeTor.Example <activation key | " + UrlScheme + "KEY> [activation]");
                 return 1;
             }
 
@@ -25,6 +27,7 @@ namespace ElbeTor.Example
             AllaRoSettings.ApplicationBundleId = "com.example.elbetor";
             AllaRoSettings.ApplicationVersion = "1.0.0";
             AllaRoSettings.URLActivationSchema = UrlScheme;
+            AllaRoSettings.TrialType = new TrialType { DMTrialTwoWeeks = true };
             Run("ActivationFrameworkSettings", () => ActivationFrameworkSettings.ApplicationName = AllaRoSettings.ApplicationName);
 
             var activation = ActivationFramework.Current;
@@ -39,7 +42,32 @@ namespace ElbeTor.Example
             Console.WriteLine("PrepareKey: " + prepared);
             Console.WriteLine("IsKeyValid: " + activation.IsKeyValid(prepared));
             Console.WriteLine("IsAdditionalInfoNeeded: " + activation.IsAdditionalInfoNeeded(prepared));
+
+            foreach (var field in typeof(DelegateType).GetFields())
+            {
+                int delegateType = (int)field.GetValue(null);
+                Run("FindDelegate(" + field.Name + ")", () => (object)activation.FindDelegate(delegateType) ?? "none");
+            }
+            Run("GetLicenseInformation(UserNameKey)", () => activation.GetLicenseInformation(LicenseInformationKeys.UserNameKey).Value);
+            Run("Activate", () =>
+            {
+                ActivationResult result = activation.Activate(prepared, string.Empty, string.Empty, false);
+                return result.Success + " " + result.Error;
+            });
+            Run("Trial", () => activation.Trial(AllaRoSettings.TrialType).Value);
+            if (Array.IndexOf(args, "activation") > 0)
+            {
+                Run("ShowActivationWindow", ShowActivationWindow);
+            }
             return 0;
+        }
+
+        /// <summary>
+        /// Opens the activation window; only where WPF runs, so its calls stay out of Main.
+        /// </summary>
+        private static void ShowActivationWindow()
+        {
+            DalriTorWindowController.ShowActivationWindow();
         }
 
         /// <summary>
@@ -47,10 +75,21 @@ namespace ElbeTor.Example
         /// </summary>
         private static void Run(string name, Action call)
         {
-            try
+            Run(name, () =>
             {
                 call();
-                Console.WriteLine(name + ": done");
+                return "done";
+            });
+        }
+
+        /// <summary>
+        /// Runs one call and prints what it returns, or where it stopped.
+        /// </summary>
+        private static void Run(string name, Func<object> call)
+        {
+            try
+            {
+                Console.WriteLine(name + ": " + call());
             }
             catch (Exception e)
             {
@@ -58,7 +97,7 @@ namespace ElbeTor.Example
                 {
                     e = e.InnerException;
                 }
-                Console.WriteLine(name + ": stopped: " + e.Message);
+                Console.WriteLine(name + ": stopped: " + e.Message.Split('\n')[0]);
             }
         }
     }

@@ -86,6 +86,7 @@ namespace ElbeTor.Tests
                 Texts.LoadLocalization();
                 Assert.Equal("Activate", Texts.Current.ButtonTitle_Activate);
                 Assert.Equal("{0} days", Texts.Current.ViewTitle_DaysReminder_PluralForm1);
+                Assert.Equal("Please enter your activation code.", Texts.Current.PleaseEnterYourActivationCode);
             }
             finally
             {

@@ -305,12 +305,11 @@ namespace ElbeTor.DalriTor.API
         {
             var method = (ActivationFramework.Current.FindDelegate((int)ActivationDelegateType.kDMActivator_IsTrial) as Func<long, bool>);
 
-            // The trial type is written to an unmanaged buffer and read back as an Int64, because
-            // the IsTrial delegate takes a long. The buffer is freed before the call.
+            // The trial type is written to an unmanaged buffer whose address goes to the IsTrial
+            // delegate as a long, the way the client reads it. The buffer is freed after the call.
             IntPtr dfEnumBuffer = Marshal.AllocHGlobal(Marshal.SizeOf(trialType));
             Marshal.StructureToPtr(trialType, dfEnumBuffer, false);
-            long valToPass = Marshal.ReadInt64(dfEnumBuffer);
-            Marshal.FreeHGlobal(dfEnumBuffer);
+            long valToPass = dfEnumBuffer.ToInt64();
 
             // Any exception, including a call through a null delegate, is swallowed here, and the
             // method then reports false.
@@ -321,6 +320,10 @@ namespace ElbeTor.DalriTor.API
             }
             catch (Exception)
             {
+            }
+            finally
+            {
+                Marshal.FreeHGlobal(dfEnumBuffer);
             }
             return new TrialInfo(false, false);
         }

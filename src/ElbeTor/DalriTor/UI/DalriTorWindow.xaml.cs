@@ -1,6 +1,7 @@
 using System;
 using System.Windows;
 using System.Windows.Media.Imaging;
+using ElbeTor.AllaRo.UI.Common.Helpers;
 using ElbeTor.DalriTor.UI;
 using ElbeTor.DalriTor.UI.Util;
 
@@ -72,7 +73,7 @@ namespace ElbeTor.DalriTor.UI
 
             InitializeComponent();
 
-            Utils.ActivateWindow(this);
+            WindowHelper.ActivateWindow(this);
 
             SetBigIconSource();
             SetIcon();
@@ -87,7 +88,7 @@ namespace ElbeTor.DalriTor.UI
 
             InitializeComponent();
 
-            Utils.ActivateWindow(this);
+            WindowHelper.ActivateWindow(this);
 
             SetBigIconSource();
             SetIcon();
@@ -125,7 +126,7 @@ namespace ElbeTor.DalriTor.UI
 
             InitializeComponent();
 
-            Utils.ActivateWindow(this);
+            WindowHelper.ActivateWindow(this);
 
             SetBigIconSource();
             SetIcon();
@@ -184,7 +185,7 @@ namespace ElbeTor.DalriTor.UI
             var viewModel = DataContext as DalriTorWindowViewModel;
             // Only a window closed without activation closes the buy process; the process is
             // static, so it is shared by every window.
-            if (viewModel != null && viewModel.ActivationState != UI.States.ActivationStates.Activated)
+            if (viewModel != null && viewModel.CurrentState != UI.States.ActivationStates.SuccessScreen)
             {
                 if (DalriTorWindowViewModel.BuyAProcess != null)
                 {

@@ -9,9 +9,9 @@ using System.Windows.Input;
 using System.Windows.Media;
 using ElbeTor.DalriTor.API;
 using ElbeTor.DalriTor.Tools;
+using ElbeTor.DalriTor.UI.Localization;
 using ElbeTor.DalriTor.UI.States;
 using ElbeTor.DalriTor;
-using ElbeTor.AllaRo.UI.Common.Application;
 using ElbeTor.AllaRo.UI.Common.MVVM;
 using ElbeTor.AllaRo.UI.Common.ValidationRules;
 using ElbeTor.AllaRo;
@@ -82,6 +82,15 @@ namespace ElbeTor.DalriTor.UI
 					CommandManager.InvalidateRequerySuggested();
 				}
 			}
+		}
+
+		/// <summary>
+		/// The code an activation URL carries; it fills the activation screen's code field.
+		/// </summary>
+		public string UrlActivation
+		{
+			get { return ActivationCode; }
+			set { ActivationCode = value; }
 		}
 
 		public bool HasActivationCodeErrors
@@ -306,9 +315,15 @@ namespace ElbeTor.DalriTor.UI
 			t.ContinueWith(OpenProductWebsite, TaskContinuationOptions.OnlyOnRanToCompletion);
 		}
 
+		/// <summary>
+		/// The browser process last opened to buy a licence; the window releases it when it
+		/// closes without activation.
+		/// </summary>
+		public static Process BuyAProcess { get; private set; }
+
 		private static void OpenProductWebsite(Task<string> task)
 		{
-			Process.Start(task.Result);
+			BuyAProcess = Process.Start(task.Result);
 		}
 
 		private void ExecuteWelcomeScreenCancelCommand(object param)
@@ -406,7 +421,7 @@ namespace ElbeTor.DalriTor.UI
 			Logging.Info("ActivationAttempt");
 			// The in-progress screen is set before the callback is looked up, so it also shows
 			// when no Activate callback is registered.
-			CurrentState = ActivationStates.ActivationInProgressScreen;
+			CurrentState = ActivationStates.ActivationInProgress;
 
 			var del = DMApplicationInfo.Instance.GetCallback(DMCallbackType.Activate) as Func<string, string, string, bool?, long>;
 			if (del == null)
@@ -428,12 +443,12 @@ namespace ElbeTor.DalriTor.UI
 			// The callback's long result is read as the address of an unmanaged ActivationResult
 			// structure; reading task.Result rethrows if the activation task faulted.
 			var result = (ActivationResult)Marshal.PtrToStructure(new IntPtr(task.Result), typeof(ActivationResult));
-			if (result.IsSuccess)
+			if (result.Success)
 			{
 				CurrentState = ActivationStates.SuccessScreen;
 				return;
 			}
-			ErrorText = result.ErrorMessage;
+			ErrorText = result.Error;
 			CurrentState = ActivationStates.ErrorScreen;
 		}
 
@@ -453,16 +468,16 @@ namespace ElbeTor.DalriTor.UI
 			{
 				Logging.Info("StartTrial: Got trial callback");
 
-				if (!DMApplicationInfo.CurrentTrialType.IsTimeBased
-					&& !DMApplicationInfo.CurrentTrialType.IsLaunchBased
-					&& !DMApplicationInfo.CurrentTrialType.IsUsageBased
-					&& !DMApplicationInfo.CurrentTrialType.IsDateBased
-					&& !DMApplicationInfo.CurrentTrialType.IsCustom
-					&& !DMApplicationInfo.CurrentTrialType.IsTimeBased)
+				// TrialType holds the time-based kinds (day, week, two weeks, month) and custom.
+				TrialType trialType = DMApplicationInfo.CurrentTrialType;
+				if (!trialType.DMTrialDay
+					&& !trialType.DMTrialWeek
+					&& !trialType.DMTrialTwoWeeks
+					&& !trialType.DMTrialMonth
+					&& !trialType.DMCustom)
 				{
 					throw new InvalidOperationException("Unsupported trial type");
 				}
-				TrialType trialType = DMApplicationInfo.CurrentTrialType;
 				IntPtr trialTypePtr = Marshal.AllocHGlobal(Marshal.SizeOf(trialType));
 				Marshal.StructureToPtr(trialType, trialTypePtr, false);
 				long trialTypeAddress = trialTypePtr.ToInt64();
@@ -498,7 +513,7 @@ namespace ElbeTor.DalriTor.UI
 					if (PassedTrial >= TrialPeriod || PassedTrial < 0)
 					{
 						CurrentState = ActivationStates.TrialExpiredScreen;
-						LeftDaysString = string.Format(DMLocalization.Instance.TrialExpiredFormat, DMLocalization.Instance.ProductName);
+						LeftDaysString = string.Format(Texts.Current.TrialExpiredFormat, AllaRoSettings.ApplicationName);
 						ProgressColor = new BrushConverter().ConvertFromString("#E0605E") as Brush;
 						// Only one of Continue or Quit is offered on the expired screen.
 						if (DMApplicationInfo.CanContinueExpiredTrial)
@@ -519,11 +534,11 @@ namespace ElbeTor.DalriTor.UI
 						// left, the raw remainder is passed on instead.
 						if (TrialPeriod - PassedTrial >= DMConstants.DM_TRIAL_DAY_IN_SECONDS)
 						{
-							LeftDaysString = DMTrialUtils.GetLeftTimeString(TrialPeriod / DMConstants.DM_TRIAL_DAY_IN_SECONDS - PassedTrial / DMConstants.DM_TRIAL_DAY_IN_SECONDS, true, false);
+							LeftDaysString = PluralRule.GetPluralStringForDays(TrialPeriod / DMConstants.DM_TRIAL_DAY_IN_SECONDS - PassedTrial / DMConstants.DM_TRIAL_DAY_IN_SECONDS, true, false);
 						}
 						else
 						{
-							LeftDaysString = DMTrialUtils.GetLeftTimeString(TrialPeriod - PassedTrial, false, false);
+							LeftDaysString = PluralRule.GetPluralStringForDays(TrialPeriod - PassedTrial, false, false);
 						}
 						ShowContinueTrial = true;
 					}
@@ -558,7 +573,7 @@ namespace ElbeTor.DalriTor.UI
 					{
 						if (string.IsNullOrWhiteSpace(UserName))
 						{
-							return Strings.UserNameIsRequired;
+							return Texts.Current.UserNameIsRequired;
 						}
 					}
 				}
@@ -568,14 +583,14 @@ namespace ElbeTor.DalriTor.UI
 					var emailValidationResult = emailErrorValidation.Validate(UserEmail, CultureInfo.InvariantCulture);
 					if (!emailValidationResult.IsValid)
 					{
-						return Strings.EmailIsInvalid;
+						return Texts.Current.EmailIsInvalid;
 					}
 				}
 				if (string.Equals(columnName, nameof(ActivationCode)) && _validateActivationCode)
 				{
 					if (!DMApplicationInfo.Instance.IsActivationCodeValid(DMApplicationInfo.Instance.NormalizeActivationCode(ActivationCode)))
 					{
-						return Strings.PleaseEnterYourActivationCode;
+						return Texts.Current.PleaseEnterYourActivationCode;
 					}
 				}
 				return null;

@@ -62,6 +62,16 @@ namespace ElbeTor.DalriTor.UI.Converters
                     if (screenName == "SuccessScreen")
                         return Visibility.Visible;
                     break;
+
+                case ActivationStates.StartTrialScreen:
+                    if (screenName == "StartTrialScreen")
+                        return Visibility.Visible;
+                    break;
+
+                case ActivationStates.TrialExpiredScreen:
+                    if (screenName == "TrialExpiredScreen")
+                        return Visibility.Visible;
+                    break;
             }
 
             // Collapsed rather than Hidden, so inactive screens take no layout space in the shared

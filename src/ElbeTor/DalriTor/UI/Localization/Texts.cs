@@ -60,6 +60,10 @@ namespace ElbeTor.DalriTor.UI.Localization
         string _ViewDescription_ActivationAdditionalInfoCaption;
         string _ViewDescription_ManualTrialContinue;
         string _ViewDescription_TimeTrialContinue;
+        string _TrialExpiredFormat;
+        string _UserNameIsRequired;
+        string _EmailIsInvalid;
+        string _PleaseEnterYourActivationCode;
 
         /// <summary>
         /// XmlSerializer needs this public parameterless constructor to create the instance before
@@ -431,6 +435,30 @@ namespace ElbeTor.DalriTor.UI.Localization
         {
             get { return _ViewDescription_TimeTrialExpired; }
             set { _ViewDescription_TimeTrialExpired = value; }
+        }
+
+        public string TrialExpiredFormat
+        {
+            get { return _TrialExpiredFormat; }
+            set { _TrialExpiredFormat = value; }
+        }
+
+        public string UserNameIsRequired
+        {
+            get { return _UserNameIsRequired; }
+            set { _UserNameIsRequired = value; }
+        }
+
+        public string EmailIsInvalid
+        {
+            get { return _EmailIsInvalid; }
+            set { _EmailIsInvalid = value; }
+        }
+
+        public string PleaseEnterYourActivationCode
+        {
+            get { return _PleaseEnterYourActivationCode; }
+            set { _PleaseEnterYourActivationCode = value; }
         }
     }
 }

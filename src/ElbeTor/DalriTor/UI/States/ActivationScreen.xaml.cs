@@ -37,6 +37,13 @@ namespace ElbeTor.DalriTor.UI.States
 
 
             inputBox.Text = text.Trim();
+
+            // The view model checks the pasted code and activates at once when it needs nothing more.
+            var viewModel = DataContext as DalriTorWindowViewModel;
+            if (viewModel != null)
+            {
+                viewModel.ActivationCodePastedCommand.Execute(inputBox.Text);
+            }
         }
     }
 }

@@ -11,6 +11,8 @@ namespace ElbeTor.DalriTor.UI.States
         ActivationScreen,
         ActivationInProgress,
         SuccessScreen,
-        ErrorScreen
+        ErrorScreen,
+        StartTrialScreen,
+        TrialExpiredScreen
     }
 }

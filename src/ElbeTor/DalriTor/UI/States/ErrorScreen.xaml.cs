@@ -10,7 +10,7 @@ namespace ElbeTor.DalriTor.UI.States
     public partial class ErrorScreen : UserControl
     {
         /// <summary>
-        /// Screen for a failed activation; its markup holds only an empty Grid.
+        /// Screen for a failed activation; its markup binds to the window's view model.
         /// </summary>
         public ErrorScreen()
         {

@@ -10,7 +10,7 @@ namespace ElbeTor.DalriTor.UI.States
     public partial class SuccessScreen : UserControl
     {
         /// <summary>
-        /// Screen for a successful activation; its markup holds only an empty Grid.
+        /// Screen for a successful activation; its markup binds to the window's view model.
         /// </summary>
         public SuccessScreen()
         {
