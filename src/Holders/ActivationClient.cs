@@ -12,10 +12,11 @@ using ElbeTor.DalriTor.Localization;
 using ElbeTor.DalriTor;
 using Newtonsoft.Json;
 using ElbeTor.DalriTor.API;
+using ElbeTor.AllaRo;
 
 namespace Holders
 {
-	internal partial class ActivationClient
+	internal class ActivationClient
 	{
 		private const string DefaultHost = "www.google.com";
 
@@ -560,9 +561,9 @@ namespace Holders
 							if (response == null)
 								error.Message = ErrorMessageCatalog.Instance.GetLocalizedMessage((ErrorTypes)ConstantPool.ReadInt32(3748));
 							else
-								error.Message = !string.IsNullOrEmpty(response.ErrorInfo.cf38bbb0cb590928761c41d4c9ff86865) ? response.ErrorInfo.cf38bbb0cb590928761c41d4c9ff86865 :
-									(!string.IsNullOrEmpty(response.ErrorInfo.c5c0c205efbe222816ab5fb00f5740d4b) ?
-									  response.ErrorInfo.c5c0c205efbe222816ab5fb00f5740d4b :
+								error.Message = !string.IsNullOrEmpty(response.ErrorInfo.LocalizedMessage) ? response.ErrorInfo.LocalizedMessage :
+									(!string.IsNullOrEmpty(response.ErrorInfo.Message) ?
+									  response.ErrorInfo.Message :
 									  ErrorMessageCatalog.Instance.GetLocalizedMessage((ErrorTypes)ConstantPool.ReadInt32(3752)));
 						}
 					}
@@ -828,9 +829,9 @@ namespace Holders
 					return ConstantPool.ReadInt32(4232) != 0;
 				}
 			}
-			// The pointer must address a marshalled TrialLicenseInfo; values at or below the pool
+			// The pointer must address a marshalled AllaRo TrialType; values at or below the pool
 			// threshold were rejected above, before this read.
-			TrialLicenseInfo trialInfo = (TrialLicenseInfo)Marshal.PtrToStructure(new IntPtr(trialInfoPointer), typeof(TrialLicenseInfo));
+			TrialType trialInfo = (TrialType)Marshal.PtrToStructure(new IntPtr(trialInfoPointer), typeof(TrialType));
 			TimeSpan sinceBase = DateTime.Now - new DateTime(ConstantPool.ReadInt32(4236), ConstantPool.ReadInt32(4240), ConstantPool.ReadInt32(4244), ConstantPool.ReadInt32(4248), ConstantPool.ReadInt32(4252), ConstantPool.ReadInt32(4256), ConstantPool.ReadInt32(4260), (DateTimeKind)ConstantPool.ReadInt32(4264));
 			long elapsed = (long)SingletonHolder1203.c7a1a9740546d30ca00a756c9557b3f31(ref sinceBase);
 			// These defaults are stored when none of the checks below match.
@@ -944,6 +945,189 @@ namespace Holders
 		private Int64 GetUsageSeconds(int reserved1=0, int reserved2 = 0, int reserved3 = 0, int reserved4 = 0, int reserved5 = 0, int reserved6 = 0, int reserved7 = 0, int reserved8 = 0, int reserved9 = 0, int reserved10 = 0, int reserved11 = 0, int reserved12 = 0, int reserved13 = 0, int reserved14 = 0)
 		{
 			return StaticHolder62.c8a685312a744e0d10a534aae220781ef(TrialTimeStampStore.Instance);
+		}
+
+		public static String EncodeText(String text)
+		{
+			if (text == null)
+			{
+				return null;
+			}
+
+			byte[] bytes = Encoding.UTF8.GetBytes(text);
+
+			return SingletonHolder061.c7a1a9740546d30ca00a756c9557b3f31().GetString(Escape(bytes, 0, bytes.Length, true));
+		}
+
+		public static String EncodeBytes(byte[] buffer)
+		{
+			if (buffer == null)
+			{
+				return null;
+			}
+
+			return SingletonHolder061.c7a1a9740546d30ca00a756c9557b3f31().GetString(Escape(buffer, 0, buffer.Length, true));
+		}
+
+		/// <summary>
+		/// Callers never get the input array itself back; when nothing needed escaping, a clone is
+		/// returned.
+		/// </summary>
+		private static byte[] Escape(byte[] buffer, int offset, int count, bool alwaysCopy)
+		{
+			byte[] escaped = EscapeBytes(buffer, offset, count);
+
+			if (alwaysCopy && escaped != null && escaped == buffer)
+			{
+				return (byte[])escaped.Clone();
+			}
+
+			return escaped;
+		}
+
+		private static byte[] EscapeBytes(byte[] buffer, int offset, int count)
+		{
+			int replacedCount = 0;
+
+			int unsafeCount = 0;
+
+			for (int i = 0; i < count; i++)
+			{
+				// A byte maps to the char of the same value, so UTF-8 bytes of 0x80 and above
+				// never pass the letter and digit ranges.
+				var character = (char)buffer[offset + i];
+
+				if (character == ConstantPool.ReadInt32(4436))
+				{
+					replacedCount++;
+				}
+				else
+				if (!IsSafeChar(character))
+				{
+					unsafeCount++;
+				}
+			}
+
+			// Nothing to change returns the input array as is.
+			if (replacedCount == 0 && unsafeCount == 0)
+			{
+				return buffer;
+			}
+
+			// Only escaped bytes grow; replaced bytes stay one byte. Ten input bytes with two
+			// escaped give 10 + 2 * the pool factor.
+			byte[] result = new byte[count + unsafeCount * ConstantPool.ReadInt32(4452)];
+			int position = 0;
+			for (int i = 0; i < count; ++i)
+			{
+				byte value = buffer[offset + i];
+				var character = (char)value;
+
+				if (IsSafeChar(character))
+				{
+					result[position++] = value;
+				}
+				else
+				if (character == ConstantPool.ReadInt32(4468))
+				{
+					result[position++] = (byte)ConstantPool.ReadInt32(4476);
+				}
+				else
+				{
+					// An escaped byte becomes a marker and two hex digits; for 0x25 the digits are
+					// '2' and '5'.
+					result[position++] = (byte)ConstantPool.ReadInt32(4484);
+					result[position++] = (byte)ToHexDigit((value >> 4) & 0xF);
+					result[position++] = (byte)ToHexDigit(value & 0xF);
+				}
+			}
+
+			return result;
+		}
+
+		private static bool IsSafeChar(char character)
+		{
+			// ASCII letters and digits are always safe; everything else is decided by the pool
+			// values below.
+			if (
+				((character >= '0') && (character <= '9'))
+				|| ((character >= 'A') && (character <= 'Z'))
+				||  ((character >= 'a') && (character <= 'z'))
+			     )
+			{
+				return true;
+			}
+
+			if (character != ConstantPool.ReadInt32(4540))
+			{
+				// Cases 0 to 6 cover seven consecutive characters starting at the pool base.
+				switch (character - ConstantPool.ReadInt32(4544))
+				{
+					case 0:
+					case 1:
+					case 2:
+					case 5:
+					case 6:
+						return ConstantPool.ReadInt32(4548) != 0;
+					case 3:
+					case 4:
+						return ConstantPool.ReadInt32(4560) != 0;
+					default:
+						if (character != ConstantPool.ReadInt32(4552))
+						{
+							return ConstantPool.ReadInt32(4560) != 0;
+						}
+						return ConstantPool.ReadInt32(4556) != 0;
+				}
+			}
+
+			return ConstantPool.ReadInt32(4564) != 0;
+		}
+
+		/// <summary>
+		/// Expects 0 to 15. Values up to 9 give '0' to '9', and 10 to 15 count up from the pool
+		/// base.
+		/// </summary>
+		private static char ToHexDigit(int value)
+		{
+			if (value <= 9)
+			{
+				return (char)(('0' + value));
+			}
+
+			return (char)(value - 10 + ConstantPool.ReadInt32(4580));
+		}
+
+		/// <summary>
+		/// A null buffer with zero count gives null, and with any other count it throws. offset may
+		/// equal Length only when count is 0.
+		/// </summary>
+		private static byte[] EscapeRange(byte[] buffer, int offset, int count)
+		{
+			if (buffer == null)
+			{
+				if (count == 0)
+				{
+					return null;
+				}
+			}
+
+			if (buffer == null)
+			{
+				throw new ArgumentNullException("buffer");
+			}
+
+			if ((offset < 0) || (offset > buffer.Length))
+			{
+				throw new ArgumentOutOfRangeException("index");
+			}
+
+			if ((count < 0) || (offset + count > buffer.Length))
+			{
+				throw new ArgumentOutOfRangeException("size");
+			}
+
+			return Escape(buffer, offset, count, true);
 		}
 
 		#region Asynchronous Event Wrappers

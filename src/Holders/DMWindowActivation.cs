@@ -1,5 +1,6 @@
 using ElbeTor.DalriTor.API;
 using ElbeTor.DalriTor.Localization;
+using System.Runtime.InteropServices;
 
 namespace Holders
 {
@@ -12,6 +13,10 @@ namespace Holders
         private ServerErrorTypes serverErrorType;
         private ErrorTypes errorType;
         private bool isRecoverable;
+        /// <summary>
+        /// Marshalled as UTF-8, as DalriTor's ActivationResult reads this layout back.
+        /// </summary>
+        [MarshalAs(UnmanagedType.LPUTF8Str)]
         private string message;
 
         public ServerErrorTypes ServerErrorType

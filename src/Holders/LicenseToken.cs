@@ -1,3 +1,4 @@
+using System;
 using System.Security.Cryptography;
 using System.IO;
 using Newtonsoft.Json;
@@ -151,6 +152,25 @@ namespace Holders
             RSAPKCS1SignatureDeformatter deformatter = SharedHolder59.Call(keyEx);
             Probe113.Invoke(deformatter, StringPool.ReadString(3189));
             return ProtectedSingletonHolder036.Invoke(deformatter, hash, rgbSignature);
+        }
+        /// <summary>
+        /// Unpacks the server's reply: Base64 text of the encrypted payload followed by its RSA
+        /// signature, which is as long as the public key. Item1 is false when the reply is too
+        /// short to hold both.
+        /// </summary>
+        internal Tuple<bool, byte[], byte[]> c350d01794b2efe2c5671b15e8ba569f5(Stream reply)
+        {
+            byte[] data = Convert.FromBase64String(StreamHelper.ReadAllText(reply));
+            int signatureLength = new RsaKeyFactory().CreateProvider(Holder023.Call()).KeySize / 8;
+            if (data.Length <= signatureLength)
+            {
+                return new Tuple<bool, byte[], byte[]>(false, null, null);
+            }
+            byte[] payload = new byte[data.Length - signatureLength];
+            byte[] signature = new byte[signatureLength];
+            Array.Copy(data, payload, payload.Length);
+            Array.Copy(data, payload.Length, signature, 0, signatureLength);
+            return Tuple.Create(true, payload, signature);
         }
         internal string DecryptPayload(byte[] data)
         {

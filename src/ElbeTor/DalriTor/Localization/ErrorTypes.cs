@@ -11,7 +11,9 @@ namespace ElbeTor.DalriTor.Localization
         ErrorCannotParseLicense,
         ValidationError,
         AlreadyDeactivated,
-        FailedToDeactivate
-
+        FailedToDeactivate,
+        InvalidSerialNumber,
+        Cancelled,
+        BadVersionType
     }
 }
