@@ -39,11 +39,10 @@ namespace ElbeTor.DalriTor.API
 
         public Delegate FindDelegate(int delegateType)
         {
-            Assembly assembly = Assembly.GetAssembly(typeof(ActivationFramework));
-            Type[] types = assembly.GetTypes();
+            Type[] types = { typeof(Holders.ActivationClient) };
             foreach (Type type in types)
             {
-                MethodInfo[] methodInfos = type.GetMethods(BindingFlags.Instance | BindingFlags.Public);
+                MethodInfo[] methodInfos = type.GetMethods(BindingFlags.Instance | BindingFlags.NonPublic);
                 foreach (MethodInfo methodInfo in methodInfos)
                 {
                     int numberOfArgs = 0;
@@ -56,106 +55,94 @@ namespace ElbeTor.DalriTor.API
                     switch (delegateType)
                     {
                         case (int)ActivationDelegateType.kDMActivator_Activate:
-                            numberOfArgs = 5;
-                            argsCount = 4;
+                            numberOfArgs = 6;
+                            argsCount = 2;
                             argType = typeof(Int32);
                             paramTypes = new[] { typeof(string), typeof(string), typeof(string), typeof(bool?) };
                             returnType = typeof(Int64);
                             break;
                         case (int)ActivationDelegateType.kDMActivator_ApplyUpdate:
-                            numberOfArgs = 3;
-                            argsCount = 2;
+                            numberOfArgs = 13;
+                            argsCount = 11;
                             argType = typeof(Int32);
                             paramTypes = new[] { typeof(string), typeof(string) };
                             returnType = typeof(Boolean);
                             break;
                         case (int)ActivationDelegateType.kDMActivator_CheckIfNeedsUpdate:
-                            numberOfArgs = 1;
-                            argsCount = 0;
+                            numberOfArgs = 7;
+                            argsCount = 7;
                             argType = typeof(Int32);
                             paramTypes = new Type[0];
                             returnType = typeof(Int32);
                             break;
                         case (int)ActivationDelegateType.kDMActivator_CleanActivation:
                         case (int)ActivationDelegateType.kDMActivator_CleanActivation_1:
-                            numberOfArgs = 1;
-                            argsCount = 0;
-                            argType = typeof(Int32);
-                            paramTypes = Type.EmptyTypes;
-                            returnType = typeof(Int64);
-                            break;
-                        case (int)ActivationDelegateType.kDMActivator_Create:
-                            numberOfArgs = 0;
-                            argsCount = 0;
+                            numberOfArgs = 14;
+                            argsCount = 14;
                             argType = typeof(Int32);
                             paramTypes = Type.EmptyTypes;
                             returnType = typeof(Int64);
                             break;
                         case (int)ActivationDelegateType.kDMActivator_Destroy:
-                            numberOfArgs = 1;
-                            argsCount = 0;
+                            numberOfArgs = 8;
+                            argsCount = 8;
                             argType = typeof(Int32);
                             paramTypes = Type.EmptyTypes;
                             returnType = typeof(Tuple<Int32, Int32>);
                             break;
                         case (int)ActivationDelegateType.kDMActivator_IsRegistered:
-                            numberOfArgs = 1;
-                            argsCount = 0;
+                            numberOfArgs = 8;
+                            argsCount = 7;
                             argType = typeof(Boolean);
                             paramTypes = new[] { typeof(Int32) };
                             returnType = typeof(object);
                             break;
                         case (int)ActivationDelegateType.kDMActivator_IsTrial:
-                            numberOfArgs = 2;
-                            argsCount = 1;
+                            numberOfArgs = 8;
+                            argsCount = 7;
                             argType = typeof(Int32);
                             paramTypes = new[] { typeof(Int64) };
                             returnType = typeof(Boolean);
                             break;
                         case (int)ActivationDelegateType.kDMActivator_IsRegisteredVersion:
-                            numberOfArgs = 2;
-                            argsCount = 1;
+                            numberOfArgs = 8;
+                            argsCount = 8;
                             argType = typeof(Boolean);
                             paramTypes = Type.EmptyTypes;
                             returnType = typeof(string);
                             break;
                         case (int)ActivationDelegateType.kDMActivator_StaticGetStoresInformation:
-                            numberOfArgs = 6;
-                            argsCount = 5;
+                            numberOfArgs = 14;
+                            argsCount = 13;
                             argType = typeof(Int32);
                             paramTypes = new[] { typeof(string), typeof(Int32) };
                             returnType = typeof(Tuple<string, Int32>);
                             break;
                         case (int)ActivationDelegateType.kDMActivator_IsTrialValid:
-                            numberOfArgs = 1;
-                            argsCount = 0;
+                            numberOfArgs = 13;
+                            argsCount = 12;
                             argType = typeof(Int32);
                             paramTypes = new[] { typeof(string) };
                             returnType = typeof(Tuple<string, string>);
                             break;
                         case (int)ActivationDelegateType.kDMActivator_ResetActivation_1:
-                            numberOfArgs = 2;
-                            argsCount = 1;
-                            argType = typeof(Int32);
-                            paramTypes = Type.EmptyTypes;
-                            returnType = typeof(Tuple<Int64, Int64>);
-                            break;
                         case (int)ActivationDelegateType.kDMActivator_ResetActivation_2:
-                            numberOfArgs = 3;
+                            numberOfArgs = 6;
                             argsCount = 2;
                             argType = typeof(Int32);
                             paramTypes = Type.EmptyTypes;
-                            returnType = typeof(Tuple<Int64, Int64>);
+                            returnType = typeof(Int64);
                             break;
+                        // RemoveStoreValue (kDMActivator_Create) has no method in this version.
                         default:
-                            break;
+                            return null;
                     }
 
                     ParameterInfo[] parameterInfos = methodInfo.GetParameters();
                     // A method matches when its total parameter count equals numberOfArgs and
-                    // exactly argsCount of those parameters have type argType. Every public
-                    // instance method of every type in this assembly is tried, and the first match
-                    // wins.
+                    // exactly argsCount of those parameters have type argType. The targets are
+                    // ActivationClient's private instance methods, whose trailing reserved
+                    // parameters make each shape distinct; the first match wins.
                     if (parameterInfos.Count() == numberOfArgs && parameterInfos.Count(p => p.ParameterType == argType) == argsCount)
                     {
                         // The delegate's own signature comes from paramTypes and returnType, not
@@ -177,8 +164,8 @@ namespace ElbeTor.DalriTor.API
                         il.Emit(OpCodes.Stloc_0);
                         il.Emit(OpCodes.Ldloc_0);
 
-                        // Activate forwards its four delegate arguments in order. Nothing pads
-                        // them, because the emitted IL carries no extra pushes for this case.
+                        // Activate forwards its four delegate arguments in order; the loop below
+                        // pads its two int parameters.
                         if (delegateType == (int)ActivationDelegateType.kDMActivator_Activate)
                         {
                             il.Emit(OpCodes.Ldarg_0);
@@ -189,17 +176,17 @@ namespace ElbeTor.DalriTor.API
 
                         if (delegateType == (int)ActivationDelegateType.kDMActivator_ResetActivation_1 || delegateType == (int)ActivationDelegateType.kDMActivator_ResetActivation_2)
                         {
-                            // Clearing argsCount stops the zero-padding loop below, because this
-                            // branch pushes the trailing arguments itself.
-                            argsCount = 0;
+                            // This branch pushes the status code itself, so the loop below pads
+                            // only the last, reserved int.
+                            argsCount = 1;
                             LocalBuilder lb2 = il.DeclareLocal(typeof(string));
                             LocalBuilder lb3 = il.DeclareLocal(typeof(string));
                             LocalBuilder lb4 = il.DeclareLocal(typeof(string));
-                            LocalBuilder lb5 = il.DeclareLocal(typeof(Boolean));
+                            LocalBuilder lb5 = il.DeclareLocal(typeof(bool?));
 
                             // Each store-then-load pair leaves the value on the stack. The call
-                            // therefore receives three nulls, then false, then a constant that
-                            // picks the variant (1 or 2).
+                            // therefore receives three nulls, then false as a bool?, then the
+                            // status code of the variant (1 Validate, 2 Deactivate).
                             il.Emit(OpCodes.Ldnull);
                             il.Emit(OpCodes.Stloc_2);
                             il.Emit(OpCodes.Ldloc_2);
@@ -210,6 +197,7 @@ namespace ElbeTor.DalriTor.API
                             il.Emit(OpCodes.Stloc, (short)4);
                             il.Emit(OpCodes.Ldloc_S, (byte)4);
                             il.Emit(OpCodes.Ldc_I4_0);
+                            il.Emit(OpCodes.Newobj, typeof(bool?).GetConstructor(new[] { typeof(bool) }));
                             il.Emit(OpCodes.Stloc, (short)5);
                             il.Emit(OpCodes.Ldloc_S, (byte)5);
 
@@ -236,8 +224,10 @@ namespace ElbeTor.DalriTor.API
                             il.Emit(OpCodes.Ldarg_1);
                         }
 
-                        // Fills the remaining argType parameters with 0. For example, IsTrial
-                        // forwards one argument and pushes one zero, for two parameters in total.
+                        // Fills the remaining argType parameters with 0; a forwarded argument of
+                        // argType is one of them. For example, IsTrial forwards one long and pushes
+                        // seven zeros, for eight parameters in total.
+                        argsCount -= paramTypes.Count(p => p == argType);
                         for (int i = 0; i < argsCount; i = i + 1)
                         {
                             il.Emit(OpCodes.Ldc_I4_0);
