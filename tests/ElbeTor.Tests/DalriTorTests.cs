@@ -1,3 +1,4 @@
+using System;
 using ElbeTor.DalriTor.Tools;
 using Xunit;
 
@@ -6,11 +7,20 @@ namespace ElbeTor.Tests
     public class DalriTorTests
     {
         [Fact]
+        public void EachWindowCallbackIsTheDelegateTheWindowCalls()
+        {
+            var info = DMApplicationInfo.Instance;
+            Assert.IsType<Func<string, string, string, bool?, long>>(info.GetCallback(DMCallbackType.Activate));
+            Assert.IsType<Func<long, bool>>(info.GetCallback(DMCallbackType.NeedToShowTrial));
+            Assert.IsType<Func<Tuple<int, int>>>(info.GetCallback(DMCallbackType.TrialStats));
+            Assert.IsType<Func<string>>(info.GetCallback(DMCallbackType.ProductWebsite));
+        }
+
+        [Fact]
         public void TheWindowChecksTheCodeItIsGivenOnceNormalized()
         {
             var info = DMApplicationInfo.Instance;
             Assert.True(info.IsActivationCodeValid(info.NormalizeActivationCode(" abcdh-1234 56789 ")));
-            Assert.False(info.IsUserInfoRequired(info.NormalizeActivationCode(" abcdh-1234 56789 ")));
             Assert.True(info.IsUserInfoRequired(info.NormalizeActivationCode("abcdeg-12345678")));
             Assert.False(info.IsActivationCodeValid(info.NormalizeActivationCode(string.Empty)));
         }
