@@ -2,6 +2,9 @@ using System;
 using ElbeTor.AllaRo;
 using ElbeTor.DalriTor.API;
 using ElbeTor.DalriTor.UI;
+using ElbeTor.DMFeedback.API;
+using ElbeTor.DMFeedback.Data;
+using ElbeTor.DMFeedback.UI;
 
 namespace ElbeTor.Example
 {
@@ -59,6 +62,7 @@ namespace ElbeTor.Example
             {
                 Run("ShowActivationWindow", ShowActivationWindow);
             }
+            RunFeedback(args);
             return 0;
         }
 
@@ -68,6 +72,56 @@ namespace ElbeTor.Example
         private static void ShowActivationWindow()
         {
             DalriTorWindowController.ShowActivationWindow();
+        }
+
+        /// <summary>
+        /// Does a host's feedback calls: a form made from "--email ADDRESS" and "--text TEXT" saved
+        /// and loaded again, the logs, preferences and system information a report carries, and the
+        /// report sent; "feedback" opens the window.
+        /// </summary>
+        private static void RunFeedback(string[] args)
+        {
+            Func<string, string> option = name =>
+            {
+                int index = Array.IndexOf(args, name);
+                return index > 0 && index + 1 < args.Length ? args[index + 1] : string.Empty;
+            };
+            DMFeedbackFrameworkSettings.Logs = "Example log: started";
+            DMFeedbackFrameworkSettings.ApplicationSettings["CheckForUpdates"] = true;
+            var form = new FeedbackFormData
+            {
+                UserName = AllaRoSettings.ApplicationName,
+                UserEmail = option("--email"),
+                Description = option("--text"),
+                FeedbackType = (int)FeedbackTypes.Feedback
+            };
+            Run("SaveForm", () => new FeedbackFramework().SaveForm(form));
+            Run("LoadForm", () =>
+            {
+                FeedbackFormData saved = new FeedbackFramework().LoadForm();
+                return saved == null ? "none" : saved.UserEmail + ": " + saved.Description;
+            });
+            Run("LoadLogs", () => new FeedbackFramework().LoadLogs());
+            Run("LoadPreferences", () => new FeedbackFramework().LoadPreferences());
+            Run("LoadSystemInfo", () => new FeedbackFramework().LoadSystemInfo());
+            Run("SendReport", () =>
+            {
+                var feedback = new FeedbackFramework();
+                feedback.SendReportCompleted += (sender, e) => Console.WriteLine("SendReportCompleted: " + e.Successful);
+                feedback.SendReport(form.UserName, form.UserEmail, form.Description, string.Empty, form.FeedbackType);
+            });
+            if (Array.IndexOf(args, "feedback") > 0)
+            {
+                Run("ShowDialog", ShowFeedbackWindow);
+            }
+        }
+
+        /// <summary>
+        /// Opens the feedback window; only where WPF runs, so its calls stay out of RunFeedback.
+        /// </summary>
+        private static void ShowFeedbackWindow()
+        {
+            DMFeedbackWindowController.ShowDialog();
         }
 
         /// <summary>

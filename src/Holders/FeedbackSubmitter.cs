@@ -55,38 +55,38 @@ namespace Holders
         {
             Dictionary<string, Stream> files = new Dictionary<string, Stream>();
             ReportPayload payload = new ReportPayload();
-            payload.DeviceIdentifier = DMEnvironment.Instance.DeviceIdentifier;
-            payload.ApplicationID = DMEnvironment.Instance.ApplicationID;
-            payload.Name = name;
-            payload.Email = email;
-            payload.Title = title;
-            payload.Kind = kind.ToString();
-            payload.Message = string.Empty;
+            payload.additional_info = DMEnvironment.Instance.DeviceIdentifier;
+            payload.appName = DMEnvironment.Instance.ApplicationID;
+            payload.user = name;
+            payload.email = email;
+            payload.desc = title;
+            payload.report_type = kind.ToString();
+            payload.issue_data = string.Empty;
 
             // Only kinds 2 and 4 carry the message text. Other kinds send an empty string.
             if (kind == 2 || kind == 4)
             {
-                payload.Message = message;
+                payload.issue_data = message;
             }
-            payload.Version = "release";
+            payload.appVer = "release";
             // Only kind 2 reports the caller's version number. All other kinds send "release".
             if (kind == 2)
             {
-                payload.Version = reportedVersion.ToString();
+                payload.appVer = reportedVersion.ToString();
             }
 
             if (addUserInfo)
             {
-                payload.Contact = ReadStoredContact();
-                payload.AppVersion = GetAppVersion();
-                payload.SystemInfo = SerializeSystemInfo();
+                payload.log = ReadStoredContact();
+                payload.sysinfo = GetAppVersion();
+                payload.preferences = SerializeSystemInfo();
             }
             else
             {
                 // Empty strings rather than nulls, so these fields still appear in the JSON.
-                payload.Contact = "";
-                payload.AppVersion = "";
-                payload.SystemInfo = "";
+                payload.log = "";
+                payload.sysinfo = "";
+                payload.preferences = "";
             }
 
             // Elapsed time truncated to whole milliseconds and sent as text, e.g. 1.5 s gives
@@ -94,7 +94,7 @@ namespace Holders
             TimeSpan t = DateTimeOffset.Now - new DateTime(1970, 1, 1);
             long timestamp = (long) t.TotalMilliseconds;
 
-            payload.Timestamp = timestamp.ToString();
+            payload.date = timestamp.ToString();
             string reqString = JsonConvert.SerializeObject(payload);
 
             files.Add("_feedback", StringToMemoryStream(reqString));
@@ -160,7 +160,7 @@ namespace Holders
         {
             // Family is assigned before serializing, so the stored JSON carries the value
             // LoadFormData checks.
-            formData.Family = GetFormDataFamily(formData);
+            formData.Hash = GetFormDataFamily(formData);
             string json = JsonConvert.SerializeObject(formData);
             byte[] aFileData = StringToMemoryStream(json).ToArray();
             SetRegistryKey(FormDataFileName, aFileData);
@@ -179,7 +179,7 @@ namespace Holders
             string familyShouldBe = GetFormDataFamily(feedbackFormData);
             // A stored Family that differs from the recomputed one rejects the whole record rather
             // than returning partly matching data.
-            return familyShouldBe == feedbackFormData.Family ? feedbackFormData : null;
+            return familyShouldBe == feedbackFormData.Hash ? feedbackFormData : null;
         }
 
         private string Decompress(byte[] str)

@@ -18,6 +18,9 @@ using ElbeTor.DMFeedback.Data;
 using ElbeTor.AllaRo.UI.Common;
 using ElbeTor.AllaRo.UI.Common.MVVM;
 using ElbeTor.AllaRo.UI.Common.ValidationRules;
+using ElbeTor.DalriTor.Tools;
+using ElbeTor.DMFeedback.UI;
+using ElbeTor.DMFeedback.UI.Localization;
 using Microsoft.Win32;
 
 namespace Holders
@@ -90,7 +93,7 @@ namespace Holders
             // is no Application.
             dispatcher = this.windowControl.Dispatcher;
 
-            framework.SendFeedbackCompleted += framework_SendFeedbackCompleted;
+            framework.SendReportCompleted += framework_SendFeedbackCompleted;
 
             // Closing the application's main window cancels any send still running.
             if (Application.Current != null)
@@ -115,9 +118,9 @@ namespace Holders
             // A separate instance only reads the info shown in the form; sending goes through the
             // framework field.
             var lFeedbackFramework = new FeedbackFramework();
-            SystemInfo = lFeedbackFramework.SystemInfo;
-            Logs = lFeedbackFramework.Logs;
-            Preferences = lFeedbackFramework.Preferences;
+            SystemInfo = lFeedbackFramework.LoadSystemInfo();
+            Logs = lFeedbackFramework.LoadLogs();
+            Preferences = lFeedbackFramework.LoadPreferences();
             ExceptionText = exceptionText;
             
             SendFeedbackCommand = new DelegateCommand(SendFeedback);
@@ -150,15 +153,15 @@ namespace Holders
                 switch (value)
                 {
                     case FeedbackTypes.BugReport:
-                        SendReportText = BaseMiroTraResources.FDB__SEND_BTN__SEND_REPORT;
+                        SendReportText = Texts.Current.ButtonTitle_SendReport;
                         break;
                     case FeedbackTypes.Feedback:
                     case FeedbackTypes.Praise:
-                    case FeedbackTypes.Proposal:
-                        SendReportText = BaseMiroTraResources.FDB__SEND_BTN__SEND_FEEDBACK;
+                    case FeedbackTypes.FeatureSuggestion:
+                        SendReportText = Texts.Current.ButtonTitle_SendFeedback;
                         break;
                     case FeedbackTypes.Review:
-                        SendReportText = BaseMiroTraResources.FDB__SEND_BTN__SEND_REVIEW;
+                        SendReportText = Texts.Current.ButtonTitle_SendFeedback;
                         break;
                 }
 
@@ -167,17 +170,17 @@ namespace Holders
                     case FeedbackTypes.BugReport:
                     case FeedbackTypes.Praise:
                     case FeedbackTypes.Review:
-                        WindowsTitle = BaseMiroTraResources.FDB__WINDOW_TITLE__REPORT;
-                        FormTitle = BaseMiroTraResources.FDB__FORM_TITLE__REPORT;
-                        FormDescription = BaseMiroTraResources.FDB__FORM_DESCRIPTION__REPORT;
-                        TextPlaceholder = BaseMiroTraResources.FDB__TEXT_PLACEHOLDER__REPORT;
+                        WindowsTitle = Texts.Current.WindowTitleStringValue_CrashReport;
+                        FormTitle = Texts.Current.TextViewStringValue_CrashReportForm;
+                        FormDescription = Texts.Current.TextFieldStringValue_CrashReportDescription;
+                        TextPlaceholder = Texts.Current.TextViewPlaceholderString_CrashReport;
                         break;
                     case FeedbackTypes.Feedback:
-                    case FeedbackTypes.Proposal:
-                        WindowsTitle = BaseMiroTraResources.FDB__WINDOW_TITLE__FEEDBACK;
-                        FormTitle = BaseMiroTraResources.FDB__FORM_TITLE__FEEDBACK;
-                        FormDescription = BaseMiroTraResources.FDB__FORM_DESCRIPTION__FEEDBACK;
-                        TextPlaceholder = BaseMiroTraResources.FDB__TEXT_PLACEHOLDER__FEEDBACK;
+                    case FeedbackTypes.FeatureSuggestion:
+                        WindowsTitle = Texts.Current.WindowTitleStringValue_Feedback;
+                        FormTitle = Texts.Current.TextViewStringValue_FeedbackForm;
+                        FormDescription = Texts.Current.TextFieldStringValue_FeedbackDescription;
+                        TextPlaceholder = Texts.Current.TextViewPlaceholderString_Feedback;
                         break;
                 }
         	}
@@ -203,7 +206,7 @@ namespace Holders
                 // Marks the name as touched, which turns on its check in the error indexer. Any
                 // assignment counts, including the restored draft.
                 isUserNameValid = true;
-        		DMCommand.ReevaluateRequerySuggested();
+        		CommandManager.InvalidateRequerySuggested();
         	}
         }
 
@@ -216,7 +219,7 @@ namespace Holders
         		OnPropertyChanged(() => UserEmail);
         		// Unlike name and text, this does not mark the email as touched, so typing shows
         		// no email error until focus leaves the field or a send is tried.
-        		DMCommand.ReevaluateRequerySuggested();
+        		CommandManager.InvalidateRequerySuggested();
         	}
         }
 
@@ -228,7 +231,7 @@ namespace Holders
         		internalFeedbackText = value;
         		OnPropertyChanged(() => FeedbackText);
                 isFeedbackTextValid = true;
-        		DMCommand.ReevaluateRequerySuggested();
+        		CommandManager.InvalidateRequerySuggested();
         	}
         }
 
@@ -493,13 +496,13 @@ namespace Holders
 
             // Missing files are handled before the size check because FileInfo.Length throws
             // FileNotFoundException for a file that no longer exists.
-            if (AttachedFiles.Any(aFile => !File.Exists(aFile.Path)))
+            if (AttachedFiles.Any(aFile => !File.Exists(aFile.FilePath)))
             {
-                AttachedFile lMissingFile = AttachedFiles.First(aFile => !File.Exists(aFile.Path));
-                string lMissingFileName = Path.GetFileName(lMissingFile.Path);
-                var lMessageBox = new DMMessageBox(string.Format(BaseMiroTraResources.FDB__SEND_BTN__FILE_NOT_FOUND, lMissingFileName), "", MessageBoxButton.YesNo, MessageBoxImage.Warning);
-                lMessageBox.Title = BaseMiroTraResources.FDB__SEND_BTN__MESSAGE_BOX_TITLE;
-                lMessageBox.YesButtonText = BaseMiroTraResources.FDB__SEND_BTN__FILE_NOT_FOUND__CONTINUE;
+                AttachedFile lMissingFile = AttachedFiles.First(aFile => !File.Exists(aFile.FilePath));
+                string lMissingFileName = Path.GetFileName(lMissingFile.FilePath);
+                var lMessageBox = new DMMessageBox(string.Format(Texts.Current.Error_FileIssue_Deleted, lMissingFileName), "", MessageBoxButton.YesNo, MessageBoxImage.Warning);
+                lMessageBox.Title = Texts.Current.WindowTitleStringValue_Feedback;
+                lMessageBox.YesButtonText = Texts.Current.ButtonTitle_Continue;
                 lMessageBox.ShowDialog();
                 if (lMessageBox.Result == MessageBoxResult.No)
                 {
@@ -508,7 +511,7 @@ namespace Holders
 
                 // Names are copied into a list first, because removing from AttachedFiles while
                 // enumerating it would throw InvalidOperationException.
-                List<string> lMissingFileNames = AttachedFiles.Where(aFile => !File.Exists(aFile.Path)).Select(aFile => aFile.Name).ToList();
+                List<string> lMissingFileNames = AttachedFiles.Where(aFile => !File.Exists(aFile.FilePath)).Select(aFile => aFile.FileName).ToList();
                 foreach (string lFileName in lMissingFileNames)
                 {
                     // Removal goes by display name, the same key the delete command receives.
@@ -518,25 +521,25 @@ namespace Holders
 
             // A file that grew past the limit after being attached blocks the send until the user
             // removes it.
-            if (AttachedFiles.Any(aFile => new FileInfo(aFile.Path).Length > MaxAttachedFileSize))
+            if (AttachedFiles.Any(aFile => new FileInfo(aFile.FilePath).Length > MaxAttachedFileSize))
             {
-                AttachedFile lTooLargeFile = AttachedFiles.First(aFile => new FileInfo(aFile.Path).Length > MaxAttachedFileSize);
-                string lTooLargeFileName = Path.GetFileName(lTooLargeFile.Path);
-                var lMessageBox = new DMMessageBox(string.Format(BaseMiroTraResources.FDB__ATTACHMENT__FILE_TOO_LARGE, lTooLargeFileName), "", MessageBoxButton.OK, MessageBoxImage.Warning);
-                lMessageBox.Title = BaseMiroTraResources.FDB__SEND_BTN__MESSAGE_BOX_TITLE;
+                AttachedFile lTooLargeFile = AttachedFiles.First(aFile => new FileInfo(aFile.FilePath).Length > MaxAttachedFileSize);
+                string lTooLargeFileName = Path.GetFileName(lTooLargeFile.FilePath);
+                var lMessageBox = new DMMessageBox(string.Format(Texts.Current.Error_FileIssue_Large, lTooLargeFileName), "", MessageBoxButton.OK, MessageBoxImage.Warning);
+                lMessageBox.Title = Texts.Current.WindowTitleStringValue_Feedback;
                 lMessageBox.ShowDialog();
                 return;
             }
 
             // ToList takes a snapshot of the paths, so later changes to AttachedFiles do not reach
             // this request.
-            List<string> lAttachedFilePaths = AttachedFiles.Select(aFile => aFile.Path).ToList();
+            List<string> lAttachedFilePaths = AttachedFiles.Select(aFile => aFile.FilePath).ToList();
             ShowSendInBackGround = false;
             IsSending = true;
             // The background option appears only once the send has lasted one timer interval; the
             // timer is stopped on completion.
             alllowSendInBackgroundTimer.Start();
-            framework.SendFeedbackAsync(UserName, UserEmail, FeedbackText, SendAnonymousInfo, (int)FeedbackType, lRatingLevel, lAttachedFilePaths, ExceptionText);
+            framework.SendReport(UserName, UserEmail, FeedbackText, ExceptionText, (int)FeedbackType, lRatingLevel, lAttachedFilePaths, SendAnonymousInfo);
         }
 
         /// <summary>
@@ -587,11 +590,11 @@ namespace Holders
                 if (lFileInfo.Length <= MaxAttachedFileSize)
                 {
                     // A path already attached is ignored without any message.
-                    if (!AttachedFiles.Any(aFile => aFile.Path == lOpenFileDialog.FileName))
+                    if (!AttachedFiles.Any(aFile => aFile.FilePath == lOpenFileDialog.FileName))
                     {
                         var lAttachedFile = new AttachedFile();
-                        lAttachedFile.Name = lFileName;
-                        lAttachedFile.Path = lOpenFileDialog.FileName;
+                        lAttachedFile.FileName = lFileName;
+                        lAttachedFile.FilePath = lOpenFileDialog.FileName;
                         AttachedFiles.Add(lAttachedFile);
                         return;
                     }
@@ -599,8 +602,8 @@ namespace Holders
 
                 if (lFileInfo.Length > MaxAttachedFileSize)
                 {
-                    var lMessageBox = new DMMessageBox(string.Format(BaseMiroTraResources.FDB__ATTACHMENT__FILE_TOO_LARGE, lFileName), "", MessageBoxButton.OK, MessageBoxImage.Warning);
-                    lMessageBox.Title = BaseMiroTraResources.FDB__MESSAGE_BOX__TITLE;
+                    var lMessageBox = new DMMessageBox(string.Format(Texts.Current.Error_FileIssue_Large, lFileName), "", MessageBoxButton.OK, MessageBoxImage.Warning);
+                    lMessageBox.Title = Texts.Current.WindowTitleStringValue_Feedback;
                     lMessageBox.ShowDialog();
                 }
             }
@@ -616,7 +619,7 @@ namespace Holders
             }
 
             string lFileName = obj.ToString();
-            AttachedFile lAttachedFile = AttachedFiles.FirstOrDefault(aFile => aFile.Name == lFileName);
+            AttachedFile lAttachedFile = AttachedFiles.FirstOrDefault(aFile => aFile.FileName == lFileName);
             if (lAttachedFile != null)
             {
                 AttachedFiles.Remove(lAttachedFile);
@@ -642,18 +645,18 @@ namespace Holders
                 // The flag is set before CancelAsync so the completion handler saves the draft
                 // silently instead of showing the failure dialog.
                 sendingCanceled = true;
-                framework.CancelAsync();
+                framework.CancelSendingFeedback();
             }
             SaveFormData(ConstantPool.ReadInt32(6524) != 0, ConstantPool.ReadInt32(6528) != 0);
         }
 
         private void SendInBackground(object obj)
         {
-            DMLogger.Info(StringPool.ReadString(18351));
+            Logging.Info(StringPool.ReadString(18351));
             // The window is hidden, not closed, so the completion handler can still save the draft
             // and close it.
             windowControl.Hide();
-            DMWindowsManager.ActiveWindow = windowControl;
+            DMFeedbackWindowController.CurrentWindow = windowControl;
             // With this set, a failed send saves the draft and closes the hidden window without
             // asking.
             shouldSendInBackGround = true;
@@ -695,7 +698,7 @@ namespace Holders
             // Focus goes to the first empty field in the order name, email, text; with none empty
             // it goes to the send button.
             bool lFocusIsSet = false;
-            FeedbackFormData lFeedbackFormData = FeedbackFormDataStorage.Load(FeedbackFormDataStorage.DefaultPath);
+            FeedbackFormData lFeedbackFormData = framework.LoadForm();
             // Without a saved draft the form starts empty with focus on the name.
             if (lFeedbackFormData == null)
             {
@@ -713,9 +716,9 @@ namespace Holders
                 lFocusIsSet = true;
             }
 
-            if (!string.IsNullOrEmpty(lFeedbackFormData.Email))
+            if (!string.IsNullOrEmpty(lFeedbackFormData.UserEmail))
             {
-                UserEmail = lFeedbackFormData.Email;
+                UserEmail = lFeedbackFormData.UserEmail;
             }
             else if (!lFocusIsSet)
             {
@@ -727,23 +730,23 @@ namespace Holders
 
             // The draft text is restored when the last feedback was not sent or was sent in the
             // background; only an unsent one triggers the not-sent message.
-            if (!lFeedbackFormData.IsSent || lFeedbackFormData.SendInBackground)
+            if (!lFeedbackFormData.IsSuccessful || lFeedbackFormData.IsFromClose)
             {
-                if (!lFeedbackFormData.IsSent)
+                if (!lFeedbackFormData.IsSuccessful)
                 {
-                    DMLogger.Info(StringPool.ReadString(18284));
+                    Logging.Info(StringPool.ReadString(18284));
                     Task.Factory.StartNew(ShowNotSentMessageWhenAllowed);
                 }
 
                 // Rating, type and attachments are restored only together with non-empty text.
-                if (!string.IsNullOrEmpty(lFeedbackFormData.FeedbackText))
+                if (!string.IsNullOrEmpty(lFeedbackFormData.Description))
                 {
-                    FeedbackText = lFeedbackFormData.FeedbackText;
+                    FeedbackText = lFeedbackFormData.Description;
                     if (!lFocusIsSet)
                     {
                         ShouldFocusFeedbackText = true;
                     }
-                    RatingLevel = lFeedbackFormData.RatingLevel;
+                    RatingLevel = lFeedbackFormData.Rating;
                     // Two saved type values are ignored, keeping the type given to the
                     // constructor.
                     if (lFeedbackFormData.FeedbackType != ConstantPool.ReadInt32(6568) &&
@@ -764,7 +767,7 @@ namespace Holders
                     ShouldFocusSendButton = true;
                 }
             }
-            else if (lFeedbackFormData.IsSent && !lFocusIsSet)
+            else if (lFeedbackFormData.IsSuccessful && !lFocusIsSet)
             {
                 ShouldFocusFeedbackText = true;
             }
@@ -786,8 +789,8 @@ namespace Holders
 
         private static void ShowNotSentMessage()
         {
-            var lMessageBox = new DMMessageBox(BaseMiroTraResources.FDB__NOT_SENT__TEXT, "", MessageBoxButton.OK, MessageBoxImage.Information);
-            lMessageBox.Title = BaseMiroTraResources.FDB__MESSAGE_BOX__TITLE;
+            var lMessageBox = new DMMessageBox(Texts.Current.Error_Restored, "", MessageBoxButton.OK, MessageBoxImage.Information);
+            lMessageBox.Title = Texts.Current.WindowTitleStringValue_Feedback;
             lMessageBox.ShowDialog();
         }
 
@@ -795,17 +798,17 @@ namespace Holders
         {
             string lFileName = Path.GetFileName(filePath);
             var lAttachedFile = new AttachedFile();
-            lAttachedFile.Name = lFileName;
-            lAttachedFile.Path = filePath;
+            lAttachedFile.FileName = lFileName;
+            lAttachedFile.FilePath = filePath;
             AttachedFiles.Add(lAttachedFile);
         }
 
         private void ShowSendFailedMessage()
         {
-            var lMessageBox = new DMMessageBox(BaseMiroTraResources.FDB__SEND_ERROR__TEXT, "", MessageBoxButton.YesNo, MessageBoxImage.Error);
-            lMessageBox.Title = BaseMiroTraResources.FDB__SEND_ERROR__TITLE;
-            lMessageBox.YesButtonText = BaseMiroTraResources.FDB__SEND_ERROR__RETRY;
-            lMessageBox.NoButtonText = BaseMiroTraResources.FDB__SEND_ERROR__CLOSE;
+            var lMessageBox = new DMMessageBox(Texts.Current.Error_Internet, "", MessageBoxButton.YesNo, MessageBoxImage.Error);
+            lMessageBox.Title = Texts.Current.WindowTitleStringValue_Feedback;
+            lMessageBox.YesButtonText = Texts.Current.ButtonTitle_TryAgain;
+            lMessageBox.NoButtonText = Texts.Current.ButtonTitle_SaveAndClose;
             lMessageBox.ShowDialog();
             MessageBoxResult lResult = lMessageBox.Result;
             // None means the dialog was closed without a choice; that falls through to save the
@@ -835,7 +838,7 @@ namespace Holders
         #region Event delegates        
         private void window_Closing(object sender, CancelEventArgs e)
         {
-            framework.CancelAsync();
+            framework.CancelSendingFeedback();
         }
 
         private void timer_Elapsed(object sender, ElapsedEventArgs e)
@@ -848,12 +851,12 @@ namespace Holders
 
         void framework_SendFeedbackCompleted(object sender, SendFeedbackCompletedEventArgs e)
         {
-            if (e.IsSuccess)
+            if (e.Successful)
             {
-                DMLogger.Info(StringPool.ReadString(18084));
+                Logging.Info(StringPool.ReadString(18084));
                 SaveFormData(ConstantPool.ReadInt32(6404) != 0, ConstantPool.ReadInt32(6408) != 0);
                 // Clears the window registered by SendInBackground.
-                DMWindowsManager.ActiveWindow = null;
+                DMFeedbackWindowController.CurrentWindow = null;
 
                 if (Application.Current != null)
                 {
@@ -866,7 +869,7 @@ namespace Holders
                 return;
             }
 
-            DMLogger.Debug(StringPool.ReadString(18133));
+            System.Diagnostics.Debug.WriteLine(StringPool.ReadString(18133));
             // A failed send no longer offers the background option.
             alllowSendInBackgroundTimer.Stop();
 
@@ -877,7 +880,7 @@ namespace Holders
                 // failure dialog.
                 if (sendingCanceled)
                 {
-                    DMLogger.Info(StringPool.ReadString(18172));
+                    Logging.Info(StringPool.ReadString(18172));
                     SaveFormData(ConstantPool.ReadInt32(6424) != 0, ConstantPool.ReadInt32(6428) != 0);
                     return;
                 }
@@ -893,7 +896,7 @@ namespace Holders
 
             // In background mode a failure is saved as a draft and the hidden window is closed
             // without asking.
-            DMLogger.Info(StringPool.ReadString(18217));
+            Logging.Info(StringPool.ReadString(18217));
             SaveFormData(ConstantPool.ReadInt32(6440) != 0, ConstantPool.ReadInt32(6444) != 0);
 
             if (Application.Current != null)
@@ -918,7 +921,7 @@ namespace Holders
                 var lLastAttachedFile = e.NewItems[ConstantPool.ReadInt32(6604)] as AttachedFile;
                 if (lLastAttachedFile != null)
                 {
-                    lLastAttachedFile.Id = Guid.NewGuid().ToString();
+                    lLastAttachedFile.FileId = Guid.NewGuid().ToString();
                 }
             }
 
@@ -954,7 +957,7 @@ namespace Holders
                 {
                     if (string.IsNullOrEmpty(UserName))
                     {
-                        return BaseMiroTraResources.FDB__SEND_BTN__VALIDATION__EMPTY_NAME;
+                        return Translation.FormValidation_FormFill;
                     }
                 }
 
@@ -964,7 +967,7 @@ namespace Holders
                     ValidationResult lValidationResult = lErrorValidatonRule.Validate(UserEmail, null);
                     if (!lValidationResult.IsValid)
                     {
-                        return BaseMiroTraResources.FDB__SEND_BTN__VALIDATION__WRONG_EMAIL;
+                        return Translation.FormValidation_Email;
                     }
                 }
 
@@ -972,7 +975,7 @@ namespace Holders
                 {
                     if (string.IsNullOrEmpty(FeedbackText))
                     {
-                        return BaseMiroTraResources.FDB__SEND_BTN__VALIDATION__EMPTY_TEXT;
+                        return Translation.FormValidation_FormFill;
                     }
                 }
 

@@ -12,6 +12,8 @@ namespace ElbeTor.DMFeedback.API
         SupportRequest,
         CustomerService,
         FeatureSuggestion,
-        Other
+        Other,
+        Praise,
+        Review
     }
 }

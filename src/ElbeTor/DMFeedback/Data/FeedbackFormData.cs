@@ -40,5 +40,23 @@ namespace ElbeTor.DMFeedback.Data
 
         [JsonProperty]
         public List<string> AttachedFiles { get; set; }
+
+        /// <summary>
+        /// Not stored: the Hash of a form saved on another machine does not match here.
+        /// </summary>
+        [JsonIgnore]
+        public String SignatureKey
+        {
+            get { return DMEnvironment.Instance.DeviceIdentifier; }
+        }
+
+        /// <summary>
+        /// The text the Hash covers: every stored value but the Hash itself, one a line.
+        /// </summary>
+        public override String ToString()
+        {
+            return String.Join("\n", UserName, UserEmail, Description, FeedbackType, Rating, SendAnonymousInfo, IsSuccessful,
+                IsFromClose, AttachedFiles == null ? null : String.Join("\n", AttachedFiles));
+        }
     }
 }
