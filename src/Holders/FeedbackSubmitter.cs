@@ -158,7 +158,7 @@ namespace Holders
 
         internal void SaveFormData(FeedbackFormData formData)
         {
-            // Family is assigned before serializing, so the stored JSON carries the value
+            // Hash is assigned before serializing, so the stored JSON carries the value
             // LoadFormData checks.
             formData.Hash = GetFormDataFamily(formData);
             string json = JsonConvert.SerializeObject(formData);
@@ -177,7 +177,7 @@ namespace Holders
             string json = Decompress(aFileData);
             FeedbackFormData feedbackFormData = JsonConvert.DeserializeObject<FeedbackFormData>(json);
             string familyShouldBe = GetFormDataFamily(feedbackFormData);
-            // A stored Family that differs from the recomputed one rejects the whole record rather
+            // A stored Hash that differs from the recomputed one rejects the whole record rather
             // than returning partly matching data.
             return familyShouldBe == feedbackFormData.Hash ? feedbackFormData : null;
         }
