@@ -111,7 +111,7 @@ namespace Holders
 		/// </summary>
 		public void ResetState() { aborted = false; cancelGate.IsSet = false; }
 		public bool Stopped { get { return stopped; } }
-		public void SetStopped() { stopped = false; }
+		public void SetStopped() { stopped = true; }
 		/// <summary>
 		/// The given value is stored after a fixed "1||" prefix; ContentType is sent as is on POST.
 		/// </summary>
