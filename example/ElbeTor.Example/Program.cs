@@ -1,7 +1,11 @@
 using System;
+using System.Threading;
 using ElbeTor.AllaRo;
 using ElbeTor.DalriTor.API;
 using ElbeTor.DalriTor.UI;
+using ElbeTor.DMUpdates.API;
+using ElbeTor.DMUpdates.RSS;
+using ElbeTor.DMUpdates.UI;
 
 namespace ElbeTor.Example
 {
@@ -59,6 +63,7 @@ namespace ElbeTor.Example
             {
                 Run("ShowActivationWindow", ShowActivationWindow);
             }
+            RunUpdates(args);
             return 0;
         }
 
@@ -68,6 +73,54 @@ namespace ElbeTor.Example
         private static void ShowActivationWindow()
         {
             DalriTorWindowController.ShowActivationWindow();
+        }
+
+        /// <summary>
+        /// The updates part: a check with its CheckUpdateCompleted result, the feed file given after
+        /// "--feed", and with the word "updates" the window.
+        /// </summary>
+        private static void RunUpdates(string[] args)
+        {
+            DMUpdatesFrameworkSettings.FeedURL = "http://localhost/elbetor-example/updates.xml";
+            Run("CheckUpdates", () =>
+            {
+                var completed = new ManualResetEvent(false);
+                var updates = new UpdatesFramework();
+                updates.CheckUpdateCompleted += (sender, e) =>
+                {
+                    Console.WriteLine("CheckUpdateCompleted: " + e.Reason + (e.Error != null ? " " + e.Error.Message : ""));
+                    completed.Set();
+                };
+                updates.CheckUpdates();
+                return completed.WaitOne(TimeSpan.FromSeconds(30)) ? "done" : "no result";
+            });
+            int feed = Array.IndexOf(args, "--feed");
+            if (feed > 0 && feed + 1 < args.Length)
+            {
+                Run("XMLRss", () =>
+                {
+                    var rss = new XMLRss(args[feed + 1]);
+                    Console.WriteLine("XMLRss.Title: " + rss.Title);
+                    Console.WriteLine("XMLRss.Description: " + rss.Description);
+                    foreach (XMLItem item in rss.Items)
+                    {
+                        Console.WriteLine("XMLItem: " + item.RealVersion + " " + item.Enclosure.URL);
+                    }
+                    return rss.Items.Count + " items";
+                });
+            }
+            if (Array.IndexOf(args, "updates") > 0)
+            {
+                Run("ShowUpdateWindow", ShowUpdatesWindow);
+            }
+        }
+
+        /// <summary>
+        /// Opens the updates window; only where WPF runs, so its calls stay out of RunUpdates.
+        /// </summary>
+        private static void ShowUpdatesWindow()
+        {
+            DMUpdatesWindowController.ShowUpdateWindow();
         }
 
         /// <summary>

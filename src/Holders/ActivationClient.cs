@@ -107,9 +107,10 @@ namespace Holders
 		public void ClearCancel() { cancelGate.IsSet = false; }
 		public bool Aborted { get { return aborted; } }
 		/// <summary>
-		/// Clears aborted and the cancel flag but leaves stopped unchanged.
+		/// Sets aborted and clears the cancel flag, so a download stops after its current chunk;
+		/// stopped is left unchanged.
 		/// </summary>
-		public void ResetState() { aborted = false; cancelGate.IsSet = false; }
+		public void ResetState() { aborted = true; cancelGate.IsSet = false; }
 		public bool Stopped { get { return stopped; } }
 		public void SetStopped() { stopped = false; }
 		/// <summary>

@@ -6,14 +6,9 @@ using System.Windows.Input;
 using ElbeTor.DMUpdates.RSS;
 using System.Windows;
 using System.Windows.Threading;
-using ElbeTor.DMUpdates.API.UI;
+using ElbeTor.DMUpdates.UI.Localization;
 using ElbeTor.DMUpdates.API.Args;
-using ElbeTor.AllaRo.UpdateProtocolProvider;
 using System.Diagnostics;
-using ElbeTor.AllaRo.UpdateProtocolProvider.XmlRPCUpdateProtocolProvider;
-using ElbeTor.AllaRo.Core.General;
-using ElbeTor.AllaRo.Core.Network;
-using ElbeTor.AllaRo.UI.View;
 
 namespace Holders
 {
@@ -26,7 +21,7 @@ namespace Holders
     {
         #region Private Fields
 
-        private XMLRss _currentUpdateInfo;
+        private XMLItem _currentUpdateInfo;
         private UpdatesFramework _framework = new UpdatesFramework();
         private Window _view;
         private SlotMode _currentUpdateState;
@@ -45,14 +40,14 @@ namespace Holders
 
         #region Constructor
 
-        public UpdateViewModel(Window view, XMLRss updateInfo = null)
+        public UpdateViewModel(Window view, XMLItem updateInfo = null)
         {
             _view = view;
             // Replaces the field initializer with the window's own dispatcher, so work queued
             // through _uiDispatcher reaches the thread that owns the view and not the thread that
             // built this object.
             _uiDispatcher = _view.Dispatcher;
-            _automaticallyCheck = FrameworkInstance.Instance.CheckUpdatesAutomatically();
+            _automaticallyCheck = DMUpdatesFrameworkSettings.CheckForUpdatesAutomatically;
             this.CheckUpdatesCancelCommand = new DelegateCommand(CheckForUpdatesCancel);
             this.LatestVersionQuitCommand = new DelegateCommand(LatestVersionQuit);
             this.ReleaseNotesInstallUpdateCommand = new DelegateCommand(ReleaseNotesInstallUpdate);
@@ -73,9 +68,9 @@ namespace Holders
             }
 
             // The handler is attached before the check starts, so a completion raised during
-            // CheckForUpdates is still handled.
-            _framework.UpdateCheckCompleted += DidCheckForUpdates;
-            _framework.CheckForUpdates();
+            // CheckUpdates is still handled.
+            _framework.CheckUpdateCompleted += DidCheckForUpdates;
+            _framework.CheckUpdates();
         }
 
         #endregion
@@ -84,25 +79,25 @@ namespace Holders
 
         private void DidCheckForUpdates(object sender, UpdateCheckCompletedEventArgs e)
         {
-            if (e.Result == UpdateCheckResults.LatestVersion)
+            if (e.Reason == UpdateCheckResults.UpdateDoesNotExist)
             {
                 CurrentState = SlotMode.LatestVersion;
             }
-            if (e.Result == UpdateCheckResults.UpdateAvailable)
+            if (e.Reason == UpdateCheckResults.UpdateExist)
             {
                 // This is the only place _currentUpdateInfo is assigned; install, skip and
                 // more-info all read it.
-                _currentUpdateInfo = e.CurrentUpdate;
+                _currentUpdateInfo = e.FinalUpdateRss;
                 LoadInfo(_currentUpdateInfo);
             }
             // Every result other than CheckError and ParseError sets HasDownloadError. Of those
             // results, only ConnectionProblem moves to the error display here.
-            if (e.Result != UpdateCheckResults.CheckError)
+            if (e.Reason != UpdateCheckResults.CheckError)
             {
-                if (e.Result != UpdateCheckResults.ParseError)
+                if (e.Reason != UpdateCheckResults.ParseError)
                 {
                     HasDownloadError = true;
-                    switch (e.Result)
+                    switch (e.Reason)
                     {
                         case UpdateCheckResults.ValidationError:
                             return;
@@ -125,10 +120,10 @@ namespace Holders
         {
             // Cleared first, so the busy flag drops whatever the outcome.
             DownloadInProgress = false;
-            // A null argument is handled the same way as a cancelled download.
-            if (e != null && !e.Cancelled)
+            // A null argument is reported as a failed download.
+            if (e != null)
             {
-                if (!e.Error)
+                if (e.IsValid)
                 {
                     // A download counts as installable only when the framework calls it requisite.
                     // Otherwise the non-error "Legacy" message is shown.
@@ -146,9 +141,9 @@ namespace Holders
                                 {
                                     _view.Close();
                                     // Start updating app
-                                    if (FrameworkInstance.Instance != null)
+                                    if (_framework != null)
                                     {
-                                        FrameworkInstance.Instance.UpdateApp();
+                                        _framework.InstallUpdate();
                                     }
                                 }
                                 catch
@@ -164,9 +159,9 @@ namespace Holders
                                 {
                                     _view.Close();
                                     // Start updating app
-                                    if (FrameworkInstance.Instance != null)
+                                    if (_framework != null)
                                     {
-                                        FrameworkInstance.Instance.UpdateApp();
+                                        _framework.InstallUpdate();
                                     }
                                 }
                                 catch
@@ -181,21 +176,21 @@ namespace Holders
                     else
                     {
                         HasDownloadError = false;
-                        Error = ActiveLocalization.Instance["API.Framework.Install.Message.Legacy"];
+                        Error = Texts.Current.Errors_CouldNotRunUpdate;
                     }
                 }
                 else
                 {
                     HasDownloadError = true;
-                    Error = String.Format(ActiveLocalization.Instance["API.Framework.Install.Message.Error"], e.ErrorMessage);
+                    Error = Texts.Current.Errors_DownloadValidationError;
                 }
             }
             else
             {
                 HasDownloadError = true;
-                Error = ActiveLocalization.Instance["API.Framework.Install.Message.Canceled"];
+                Error = Texts.Current.Errors_DownloadError;
             }
-            // Reached for the legacy, error and cancelled outcomes, each with Error already set.
+            // Reached for the legacy, invalid and failed outcomes, each with Error already set.
             CurrentState = SlotMode.DownloadCompleted;
         }
 
@@ -317,7 +312,7 @@ namespace Holders
                 RaisePropertyChanged("AutomaticallyCheck");
                 // The choice is saved as soon as it is set. The constructor reads the saved value
                 // back from the same instance.
-                FrameworkInstance.Instance.SetAutomaticCheck(value);
+                DMUpdatesFrameworkSettings.CheckForUpdatesAutomatically = value;
             }
         }
 
@@ -347,7 +342,7 @@ namespace Holders
         private void CheckForUpdatesCancel(object nothing)
         {
             // Cancel update checking
-            _framework.CancelUpdateCheck();
+            _framework.CancelUpdate();
             // Close view
             _view.Close();
         }
@@ -361,7 +356,7 @@ namespace Holders
         {
             // Fire downloading event
             _framework.DownloadCompleted += DownloadCompleted;
-            _framework.DownloadCanceld += DownloadCanceled;
+            _framework.DownloadCanceled += DownloadCanceled;
             _framework.DownloadProgressChanged += DownloadProgressChanged;
             DownloadInProgress = true;
 
@@ -374,7 +369,7 @@ namespace Holders
         private void ReleaseNotesCancelUpdate(object nothing)
         {
             // Cancel update
-            _framework.CancelUpdateCheck();
+            _framework.CancelUpdate();
         }
 
         private void ReleaseNotesClose(object nothing)
@@ -386,16 +381,15 @@ namespace Holders
         private void ReleaseNotesSkipVersion(object nothing)
         {
             // Skip version
-            _framework.SkipUpdate(_currentUpdateInfo);
+            _framework.SaveSkipThisVersion(_currentUpdateInfo);
             // Close view
             _view.Close();
         }
 
         private void ReleaseNotesMoreInfo(object nothing)
         {
-            // Opens the converted URI of the release-notes link in the default handler, then
-            // closes the dialog.
-            Process.Start(_framework.ConvertToDownloadingType(_currentUpdateInfo.ReleaseNoteLink).DownloadUri.OriginalString);
+            // Opens the release-notes link in the default handler, then closes the dialog.
+            Process.Start(_currentUpdateInfo.ReleaseNotesLink);
             // Close view
             _view.Close();
         }
@@ -403,27 +397,28 @@ namespace Holders
         #endregion
         #region Private Methods
 
-        private void LoadInfo(XMLRss update)
+        private void LoadInfo(XMLItem update)
         {
             // Get update description
             UpdateDescription = update.Description;
             // Get release notes
-            _framework.DownloadReleaseNotes(update, (sender, args) =>
+            _framework.ReleaseNotesDownloadCompleted += (sender, args) =>
             {
                 // Non-empty text is shown as the notes. Null or empty text falls back to showing
                 // the link instead.
-                if (!String.IsNullOrEmpty(args.ResultString))
+                if (!String.IsNullOrEmpty(args.HTML))
                 {
                     // Display RTF text
-                    ReleaseNotes = args.ResultString;
+                    ReleaseNotes = args.HTML;
                     return;
                 }
                 // No release notes text, so display URL
-                ReleaseNotesLink = _framework.ConvertToDownloadingType(update.ReleaseNoteLink).DownloadUri.OriginalString;
-            });
+                ReleaseNotesLink = update.ReleaseNotesLink;
+            };
+            _framework.DownloadReleaseNotes(update.ReleaseNotesLink);
             // This only ever turns the button on; an update with no link leaves the button as it
             // was before.
-            if (!String.IsNullOrEmpty(update.ReleaseNoteLink))
+            if (!String.IsNullOrEmpty(update.ReleaseNotesLink))
             {
                 ShowMoreInfoButton = true;
             }

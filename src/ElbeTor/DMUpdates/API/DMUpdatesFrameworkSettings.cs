@@ -13,6 +13,7 @@ namespace ElbeTor.DMUpdates.API
         private static String _UpdateArguments;
         private static Action _ActionBeforeStartUpdater;
         private static String _PublicDSAKey = String.Empty;
+        private static String _FeedURL;
 
         public static bool CheckForBetaUpdates
         {
@@ -69,6 +70,15 @@ namespace ElbeTor.DMUpdates.API
             }
         }
 
+        /// <summary>
+        /// Address of the update feed the update check reads.
+        /// </summary>
+        public static String FeedURL
+        {
+            get { return _FeedURL; }
+            set { _FeedURL = value; }
+        }
+
         public static String UpdateArguments
         {
             get { return _UpdateArguments; }
@@ -83,11 +93,11 @@ namespace ElbeTor.DMUpdates.API
 
         private static void setIsSilentlyCheckForUpdate(bool value)
         {
-            RegistryKey key = Registry.CurrentUser.OpenSubKey(GlobalSettings.SetupRegistryKey + "\\" + AllaRoContext.Instance.AppId, ConstantPool.ReadInt32(8260) != 0);
+            RegistryKey key = Registry.CurrentUser.OpenSubKey(GlobalSettings.SetupRegistryKey + "\\" + AppIdProvider.AppId, ConstantPool.ReadInt32(8260) != 0);
             // When the per-application subkey does not exist yet, it is created so the preference
             // can be saved.
             if (key == null)
-                key = Registry.CurrentUser.CreateSubKey(GlobalSettings.SetupRegistryKey + "\\" + AllaRoContext.Instance.AppId);
+                key = Registry.CurrentUser.CreateSubKey(GlobalSettings.SetupRegistryKey + "\\" + AppIdProvider.AppId);
             if (key != null)
             {
                 // Stored as string text such as "True" so the reader can parse it back with
@@ -104,7 +114,7 @@ namespace ElbeTor.DMUpdates.API
         {
             try
             {
-                RegistryKey key = Registry.CurrentUser.OpenSubKey(GlobalSettings.SetupRegistryKey + "\\" + AllaRoContext.Instance.AppId, ConstantPool.ReadInt32(8268) != 0);
+                RegistryKey key = Registry.CurrentUser.OpenSubKey(GlobalSettings.SetupRegistryKey + "\\" + AppIdProvider.AppId, ConstantPool.ReadInt32(8268) != 0);
                 if (key == null)
                 {
                     return null;
@@ -123,7 +133,7 @@ namespace ElbeTor.DMUpdates.API
             }
             catch (Exception)
             {
-                AllaRoContext.DebugPrint("Can not read value");
+                System.Diagnostics.Debug.WriteLine("Can not read value");
                 return null;
             }      
         }

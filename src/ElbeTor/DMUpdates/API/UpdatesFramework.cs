@@ -89,14 +89,14 @@ namespace ElbeTor.DMUpdates.API
                 else
                     RaiseReleaseNotesDownloadCompleted(new Args.ReleaseNotesDownloadCompletedEventArgs(null));
             };
-            _downloader.DownloadFileAsync(link, stream, false);
+            _downloader.StartDownloadData(link, stream, false);
         }
 
         /// <summary>
         /// Downloading the update.
         /// </summary>
         /// <param name="xmlRSS">The item to be download.</param>
-        public void DownloadUpdate(ElbeTor.DMUpdates.RSS.XMLRss xmlRSS)
+        public void DownloadUpdate(ElbeTor.DMUpdates.RSS.XMLItem xmlRSS)
         {
             //The Path to be save.
             string tempPath = System.IO.Path.GetTempPath();
@@ -107,7 +107,7 @@ namespace ElbeTor.DMUpdates.API
             }
             catch { tempPath = Environment.CurrentDirectory; }
 
-            this._updateFilePath = System.IO.Path.Combine(tempPath, ElbeTor.DMUpdates.API.Arch.ArchUtil.EnumUtils.GetEnumDescription(xmlRSS.enclosure.fileName));
+            this._updateFilePath = System.IO.Path.Combine(tempPath, xmlRSS.Enclosure.FileName);
             if (File.Exists(_updateFilePath))
             {
                 try
@@ -120,7 +120,7 @@ namespace ElbeTor.DMUpdates.API
                     // download does not collide with it. For example, "setup.exe" becomes
                     // "setup.exe.0.73125.exe", because the extension is appended again after the
                     // number.
-                    string trueFileName = ElbeTor.DMUpdates.API.Arch.ArchUtil.EnumUtils.GetEnumDescription(xmlRSS.enclosure.fileName);
+                    string trueFileName = xmlRSS.Enclosure.FileName;
                     string newFileName = trueFileName + "." + new Random().NextDouble() + Path.GetExtension(_updateFilePath);
                     this._updateFilePath = System.IO.Path.Combine(tempPath, newFileName);
                 }
@@ -160,7 +160,7 @@ namespace ElbeTor.DMUpdates.API
                     RaiseDownloadCanceled(new Args.DownloadCanceldEventArgs());
                     return;
                 }
-                RaiseDownloadCompleted(new Args.DownloadCompletedEventArgs(_updateFilePath));
+                RaiseDownloadCompleted(new Args.DownloadCompletedEventArgs(signatureValid));
             };
             // TransferFinished is handled as an abandoned transfer: the partial file is removed
             // and subscribers get DownloadCanceled.
@@ -177,7 +177,7 @@ namespace ElbeTor.DMUpdates.API
             // so the completion handler can dispose it.
             _updateFileStream = new FileStream(_updateFilePath,
                     FileMode.Create, FileAccess.Write);
-            _downloader.DownloadFileAsync(xmlRSS.enclosure.url, _updateFileStream, xmlRSS.enclosure.IsDelta);
+            _downloader.StartDownloadData(xmlRSS.Enclosure.URL, _updateFileStream);
         }
 
         /// <summary>
@@ -200,21 +200,31 @@ namespace ElbeTor.DMUpdates.API
                 // Returns true as soon as the installer starts and does not wait for it to exit.
                 // Before any DownloadUpdate call the path is null, so the exception is logged and
                 // false is returned.
+                if (DMUpdatesFrameworkSettings.ActionBeforeStartUpdater != null)
+                    DMUpdatesFrameworkSettings.ActionBeforeStartUpdater();
                 Process p = Process.Start(_updateFilePath, "/SELFUPDATE");
                 return true;
             }
             catch (Exception e)
             {
-                Updates.XPFHelper.WriteError(@"To install the update,an exception raised.
+                Trace.TraceError(@"To install the update,an exception raised.
 Exception Details:" + e.ToString());
                 return false;
             }
         }
 
         /// <summary>
+        /// Whether the update is newer than the running application, so that installing it is needed.
+        /// </summary>
+        public bool UpdateIsRequisite(ElbeTor.DMUpdates.RSS.XMLItem xmlRss)
+        {
+            return Holders.UpdateChecker.IsNewer(xmlRss.RealVersion, ElbeTor.AllaRo.AllaRoSettings.ApplicationVersion);
+        }
+
+        /// <summary>
         /// Save this version's to latest version.
         /// </summary>
-        public void SaveSkipThisVersion(ElbeTor.DMUpdates.RSS.XMLRss xmlRss)
+        public void SaveSkipThisVersion(ElbeTor.DMUpdates.RSS.XMLItem xmlRss)
         {
             Holders.UpdateChecker checker = new Holders.UpdateChecker();
             checker.SaveSkipThisVersion(xmlRss);
@@ -223,17 +233,17 @@ Exception Details:" + e.ToString());
         /// <summary>
         /// Automatically checks for updates and pops a window asking the user if he/she wants to check.
         /// </summary>
-        public void AutoCheckUpdate(Dispatcher dispatcher, Action<RSS.XMLRss> runWindowAction)
+        public void AutoCheckUpdate(Dispatcher dispatcher, Action<RSS.XMLItem> runWindowAction)
         {
             // Every call adds another handler, so calling this twice shows the window twice for
             // one update. The window action is queued on the dispatcher's thread.
             CheckUpdateCompleted += delegate(object sender, Args.UpdateCheckCompletedEventArgs e)
             {
-                if (e.UpdateAvailability == DMUpdates.API.UpdateAvailability.HasNewUpdate)
-                    dispatcher.BeginInvoke(new Action(() => runWindowAction(e.LatestRss)));
+                if (e.Reason == UpdateCheckResults.UpdateExist)
+                    dispatcher.BeginInvoke(new Action(() => runWindowAction(e.FinalUpdateRss)));
             };
-            // No check runs when MachineIdApp is the empty string.
-            if (!Mac.MachineID.MachineIdApp.Equals(string.Empty))
+            // No check runs when the machine id is the empty string.
+            if (!Holders.MachineIdProvider.MachineId.Equals(string.Empty))
             {
                 CheckUpdates();
             }

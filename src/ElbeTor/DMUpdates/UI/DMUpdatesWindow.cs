@@ -19,7 +19,7 @@ namespace ElbeTor.DMUpdates.UI
       // it is given.
       this.DataContext = new UpdateViewModel(this, StaticHolder120.Feed);
     }
-    public DMUpdatesWindow(XMLRss xmlRss)
+    public DMUpdatesWindow(XMLItem xmlRss)
     {
       StaticHolder72.Invoke();
       this.InitializeComponent();

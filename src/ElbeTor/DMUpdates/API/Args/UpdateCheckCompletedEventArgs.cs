@@ -15,17 +15,17 @@ namespace ElbeTor.DMUpdates.API.Args
         }
 
         /// <summary>
-        /// This overload always reports UpdateAvailable and leaves Error null.
+        /// This overload always reports UpdateExist and leaves Error null.
         /// </summary>
-        public UpdateCheckCompletedEventArgs(XMLRss finalUpdateRss)
+        public UpdateCheckCompletedEventArgs(XMLItem finalUpdateRss)
         {
-            Reason = UpdateCheckResults.UpdateAvailable;
+            Reason = UpdateCheckResults.UpdateExist;
             FinalUpdateRss = finalUpdateRss;
         }
         
         public UpdateCheckResults Reason { get; private set; }
         
-        public XMLRss FinalUpdateRss { get; private set; }
+        public XMLItem FinalUpdateRss { get; private set; }
         
         public Exception Error { get; private set; }
     }
