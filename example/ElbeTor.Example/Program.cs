@@ -1,16 +1,21 @@
 using System;
+using System.Threading;
 using ElbeTor.AllaRo;
 using ElbeTor.DalriTor.API;
 using ElbeTor.DalriTor.UI;
 using ElbeTor.DMFeedback.API;
 using ElbeTor.DMFeedback.Data;
 using ElbeTor.DMFeedback.UI;
+using ElbeTor.DMUpdates.API;
+using ElbeTor.DMUpdates.RSS;
+using ElbeTor.DMUpdates.UI;
 
 namespace ElbeTor.Example
 {
     /// <summary>
-    /// Does a host program's part: sets the settings and calls the library with the activation key,
-    /// or the URL carrying it, given on the command line; "activation" after it opens the window.
+    /// Does a host program's part: sets the settings and calls the three parts of the library with
+    /// the activation key, or the URL carrying it, and the options given on the command line;
+    /// "activation", "feedback" or "updates" after it opens that part's window.
     /// </summary>
     internal static class Program
     {
@@ -21,7 +26,7 @@ namespace ElbeTor.Example
         {
             if (args.Length == 0)
             {
-                Console.WriteLine("usage: ElbeTor.Example <activation key | " + UrlScheme + "KEY> [activation]");
+                Console.WriteLine("usage: ElbeTor.Example <activation key | " + UrlScheme + "KEY> [--email ADDRESS] [--text TEXT] [--feed FILE] [activation] [feedback] [updates]");
                 return 1;
             }
 
@@ -63,6 +68,7 @@ namespace ElbeTor.Example
                 Run("ShowActivationWindow", ShowActivationWindow);
             }
             RunFeedback(args);
+            RunUpdates(args);
             return 0;
         }
 
@@ -122,6 +128,54 @@ namespace ElbeTor.Example
         private static void ShowFeedbackWindow()
         {
             DMFeedbackWindowController.ShowDialog();
+        }
+
+        /// <summary>
+        /// The updates part: a check with its CheckUpdateCompleted result, the feed file given after
+        /// "--feed", and with the word "updates" the window.
+        /// </summary>
+        private static void RunUpdates(string[] args)
+        {
+            DMUpdatesFrameworkSettings.FeedURL = "http://localhost/elbetor-example/updates.xml";
+            Run("CheckUpdates", () =>
+            {
+                var completed = new ManualResetEvent(false);
+                var updates = new UpdatesFramework();
+                updates.CheckUpdateCompleted += (sender, e) =>
+                {
+                    Console.WriteLine("CheckUpdateCompleted: " + e.Reason + (e.Error != null ? " " + e.Error.Message : ""));
+                    completed.Set();
+                };
+                updates.CheckUpdates();
+                return completed.WaitOne(TimeSpan.FromSeconds(30)) ? "done" : "no result";
+            });
+            int feed = Array.IndexOf(args, "--feed");
+            if (feed > 0 && feed + 1 < args.Length)
+            {
+                Run("XMLRss", () =>
+                {
+                    var rss = new XMLRss(args[feed + 1]);
+                    Console.WriteLine("XMLRss.Title: " + rss.Title);
+                    Console.WriteLine("XMLRss.Description: " + rss.Description);
+                    foreach (XMLItem item in rss.Items)
+                    {
+                        Console.WriteLine("XMLItem: " + item.RealVersion + " " + item.Enclosure.URL);
+                    }
+                    return rss.Items.Count + " items";
+                });
+            }
+            if (Array.IndexOf(args, "updates") > 0)
+            {
+                Run("ShowUpdateWindow", ShowUpdatesWindow);
+            }
+        }
+
+        /// <summary>
+        /// Opens the updates window; only where WPF runs, so its calls stay out of RunUpdates.
+        /// </summary>
+        private static void ShowUpdatesWindow()
+        {
+            DMUpdatesWindowController.ShowUpdateWindow();
         }
 
         /// <summary>
