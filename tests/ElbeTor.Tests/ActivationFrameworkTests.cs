@@ -6,6 +6,9 @@ using ElbeTor.DalriTor.API;
 using ElbeTor.DalriTor.UI.Localization;
 using Xunit;
 
+// The tests share the library's static settings, so they run one at a time.
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
 namespace ElbeTor.Tests
 {
     public class ActivationFrameworkTests
