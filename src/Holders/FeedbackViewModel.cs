@@ -156,11 +156,11 @@ namespace Holders
                         SendReportText = Texts.Current.ButtonTitle_SendReport;
                         break;
                     case FeedbackTypes.Feedback:
-                    case FeedbackTypes.Praise:
+                    case FeedbackTypes.CrashReport:
                     case FeedbackTypes.FeatureSuggestion:
                         SendReportText = Texts.Current.ButtonTitle_SendFeedback;
                         break;
-                    case FeedbackTypes.Review:
+                    case FeedbackTypes.Exception:
                         SendReportText = Texts.Current.ButtonTitle_SendFeedback;
                         break;
                 }
@@ -168,8 +168,8 @@ namespace Holders
                 switch (value)
                 {
                     case FeedbackTypes.BugReport:
-                    case FeedbackTypes.Praise:
-                    case FeedbackTypes.Review:
+                    case FeedbackTypes.CrashReport:
+                    case FeedbackTypes.Exception:
                         WindowsTitle = Texts.Current.WindowTitleStringValue_CrashReport;
                         FormTitle = Texts.Current.TextViewStringValue_CrashReportForm;
                         FormDescription = Texts.Current.TextFieldStringValue_CrashReportDescription;
@@ -489,7 +489,7 @@ namespace Holders
             }
 
             int lRatingLevel = ConstantPool.ReadInt32(6368);
-            if (FeedbackType == FeedbackTypes.Review)
+            if (FeedbackType == FeedbackTypes.Exception)
             {
                 lRatingLevel = RatingLevel;
             }
@@ -548,10 +548,10 @@ namespace Holders
         /// </summary>
         private bool ValidateForm(object param)
         {
-            // Review and Praise need no name, email or text; the error indexer skips them the same
-            // way.
-            if (FeedbackType == FeedbackTypes.Review ||
-                FeedbackType == FeedbackTypes.Praise)
+            // Crash and exception reports need no name, email or text; the error indexer skips
+            // them the same way.
+            if (FeedbackType == FeedbackTypes.Exception ||
+                FeedbackType == FeedbackTypes.CrashReport)
                 return true;
             var lErrorValidatonRule = new EmailValidationRule();
             ValidationResult lValidationResult = lErrorValidatonRule.Validate(UserEmail, null);
@@ -898,6 +898,7 @@ namespace Holders
             // without asking.
             Logging.Info(StringPool.ReadString(18217));
             SaveFormData(ConstantPool.ReadInt32(6440) != 0, ConstantPool.ReadInt32(6444) != 0);
+            DMFeedbackWindowController.CurrentWindow = null;
 
             if (Application.Current != null)
             {
@@ -947,8 +948,8 @@ namespace Holders
         {
             get
             {
-                if (FeedbackType == FeedbackTypes.Review ||
-                FeedbackType == FeedbackTypes.Praise)
+                if (FeedbackType == FeedbackTypes.Exception ||
+                FeedbackType == FeedbackTypes.CrashReport)
                     return null;
 
                 // The flags keep untouched fields free of errors; the column names must match the

@@ -1,6 +1,6 @@
 using System;
 using System.Windows;
-using System.Windows.Media.Imaging;
+using System.Windows.Media;
 using ElbeTor.DMUpdates.RSS;
 using ElbeTor.DMUpdates.UI;
 using ElbeTor.DMUpdates.UI.Localization;
@@ -25,8 +25,8 @@ namespace Holders
     }
     internal static class Holder1142
     {
-        internal static void Invoke(DMUpdatesWindow window, BitmapSource source) { window.BigIconSource = source; }
-        internal static void Call(DMUpdatesWindow window, BitmapSource source) { window.BigIconSource = source; }
+        internal static void Invoke(Window window, ImageSource icon) { window.Icon = icon; }
+        internal static void Call(Window window, ImageSource icon) { window.Icon = icon; }
     }
     internal static class Holder058
     {

@@ -3,12 +3,14 @@ using System.Windows;
 using System.Windows.Media;
 using System.Windows.Media.Imaging;
 using ElbeTor.AllaRo;
+using ElbeTor.DMFeedback.UI;
+using ElbeTor.DMUpdates.UI;
 
 namespace Holders
 {
     /// <summary>
     /// Each proxy forwards to one call the feedback and updates windows make for their icons; its
-    /// forms are the names its callers use.
+    /// forms are the names its callers use. SingletonHolder1012 sets a window's big icon.
     /// </summary>
     internal static class SingletonHolder108
     {
@@ -28,6 +30,7 @@ namespace Holders
     }
     internal static class SingletonHolder1012
     {
-        internal static void Invoke(Window window, ImageSource icon) { window.Icon = icon; }
+        internal static void Invoke(DMFeedbackWindow window, BitmapSource source) { window.BigIconSource = source; }
+        internal static void Invoke(DMUpdatesWindow window, BitmapSource source) { window.BigIconSource = source; }
     }
 }

@@ -27,7 +27,8 @@ namespace Holders
 
         /// <summary>
         /// The feed is read on a background thread, and UpdateCheckCompleted is raised there: a
-        /// failed download as ConnectionProblem, a feed that is no XML as ParseError.
+        /// failed download as ConnectionProblem, a feed that is no XML as ParseError, any other
+        /// failure while choosing as CheckError.
         /// </summary>
         public void CheckUpdates()
         {
@@ -47,6 +48,11 @@ namespace Holders
                 catch (XmlException exception)
                 {
                     OnUpdateCheckCompleted(new UpdateCheckCompletedEventArgs(UpdateCheckResults.ParseError, exception));
+                    return;
+                }
+                catch (Exception exception)
+                {
+                    OnUpdateCheckCompleted(new UpdateCheckCompletedEventArgs(UpdateCheckResults.CheckError, exception));
                     return;
                 }
                 OnUpdateCheckCompleted(update != null ? new UpdateCheckCompletedEventArgs(update) : new UpdateCheckCompletedEventArgs(UpdateCheckResults.UpdateDoesNotExist));

@@ -126,12 +126,12 @@ namespace Holders
                 if (e.IsValid)
                 {
                     // A download counts as installable only when the framework calls it requisite.
-                    // Otherwise the non-error "Legacy" message is shown.
+                    // Otherwise the could-not-run-update message is shown.
                     if (_framework.UpdateIsRequisite(_currentUpdateInfo))
                     {
                         CurrentState = SlotMode.InstallingUpdate;
                         // Prefers the application dispatcher and falls back to the view's.
-                        // BeginInvoke queues the close and UpdateApp, so they run after this
+                        // BeginInvoke queues the close and InstallUpdate, so they run after this
                         // handler has returned.
                         if (Application.Current != null)
                         {
@@ -311,7 +311,7 @@ namespace Holders
                 _automaticallyCheck = value;
                 RaisePropertyChanged("AutomaticallyCheck");
                 // The choice is saved as soon as it is set. The constructor reads the saved value
-                // back from the same instance.
+                // back from DMUpdatesFrameworkSettings.
                 DMUpdatesFrameworkSettings.CheckForUpdatesAutomatically = value;
             }
         }

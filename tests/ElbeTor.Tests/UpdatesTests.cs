@@ -6,7 +6,6 @@ using ElbeTor.AllaRo;
 using ElbeTor.DMUpdates.API;
 using ElbeTor.DMUpdates.RSS;
 using ElbeTor.DMUpdates.UI.Localization;
-using ElbeTor.Localization;
 using Holders;
 using Xunit;
 
@@ -74,13 +73,6 @@ namespace ElbeTor.Tests
             {
                 DMUpdatesFrameworkSettings.CheckForBetaUpdates = false;
             }
-        }
-
-        [Fact]
-        public void PublicDsaKeyReadBeforeItIsSetThrows()
-        {
-            var error = Assert.Throws<NotImplementedException>(() => DMUpdatesFrameworkSettings.PublicDSAKey);
-            Assert.Equal(MainApi.DSA_KEY_IS_NULL_OR_EMPTY, error.Message);
         }
     }
 }

@@ -12,8 +12,6 @@ namespace ElbeTor.DMFeedback.API
         SupportRequest,
         CustomerService,
         FeatureSuggestion,
-        Other,
-        Praise,
-        Review
+        Other
     }
 }

@@ -88,6 +88,24 @@ namespace ElbeTor.DMFeedback.UI
             Holder27.InvokeVirtual(Holder64.InvokeVirtual(LocalTypeCaster.AsLocalType(SingletonHolder046.Invoke(this))), StateHolder144.State);
         }
 
+        /// <summary>
+        /// Leaving a field has the view model check it again.
+        /// </summary>
+        private void SubjectBox_OnLostFocus(object sender, RoutedEventArgs e)
+        {
+            Holder27.InvokeVirtual(LocalTypeCaster.AsLocalType(SingletonHolder046.Invoke(this)).UserNameLostFocusCommand, StateHolder144.State);
+        }
+
+        private void EmailBox_OnLostFocus(object sender, RoutedEventArgs e)
+        {
+            Holder27.InvokeVirtual(LocalTypeCaster.AsLocalType(SingletonHolder046.Invoke(this)).UserEmailLostFocusCommand, StateHolder144.State);
+        }
+
+        private void DescriptionBox_OnLostFocus(object sender, RoutedEventArgs e)
+        {
+            Holder27.InvokeVirtual(LocalTypeCaster.AsLocalType(SingletonHolder046.Invoke(this)).FeedbackTextLostFocusCommand, StateHolder144.State);
+        }
+
         public BitmapSource BigIconSource
         {
             get

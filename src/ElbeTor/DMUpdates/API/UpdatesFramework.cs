@@ -89,7 +89,7 @@ namespace ElbeTor.DMUpdates.API
                 else
                     RaiseReleaseNotesDownloadCompleted(new Args.ReleaseNotesDownloadCompletedEventArgs(null));
             };
-            _downloader.StartDownloadData(link, stream, false);
+            _downloader.StartDownloadData(link, stream);
         }
 
         /// <summary>
@@ -137,7 +137,10 @@ namespace ElbeTor.DMUpdates.API
             _downloader.DownloadCompleted += (sender, e) =>
             {
                 // A file that fails the Authenticode check, or makes the check throw, never
-                // reaches DownloadCompleted. It is deleted and reported as canceled instead.
+                // reaches DownloadCompleted. It is deleted and reported as canceled instead. The
+                // write stream is closed first: the check and the delete need the whole file and
+                // no open handle on it.
+                _updateFileStream.Dispose();
                 bool signatureValid = false;
                 try
                 {
@@ -151,9 +154,6 @@ namespace ElbeTor.DMUpdates.API
                 {
                     try
                     {
-                        // The write stream is closed first, because an open handle on the file
-                        // would block the delete.
-                        _updateFileStream.Dispose();
                         File.Delete(_updateFilePath);
                     }
                     catch { };
@@ -198,8 +198,8 @@ namespace ElbeTor.DMUpdates.API
             try
             {
                 // Returns true as soon as the installer starts and does not wait for it to exit.
-                // Before any DownloadUpdate call the path is null, so the exception is logged and
-                // false is returned.
+                // The host's ActionBeforeStartUpdater runs first. Before any DownloadUpdate call
+                // the path is null, so the exception is logged and false is returned.
                 if (DMUpdatesFrameworkSettings.ActionBeforeStartUpdater != null)
                     DMUpdatesFrameworkSettings.ActionBeforeStartUpdater();
                 Process p = Process.Start(_updateFilePath, "/SELFUPDATE");
