@@ -46,7 +46,7 @@ namespace ElbeTor.Tests
         public void UrlSchemeIsFoundOnTheCommandLineAndStrippedFromTheKey()
         {
             string program = Environment.GetCommandLineArgs()[0];
-            string scheme = program.Substring(0, program.LastIndexOf('/') + 1);
+            string scheme = program.Substring(0, program.LastIndexOfAny(new[] { '/', '\\' }) + 1);
             try
             {
                 AllaRoSettings.URLActivationSchema = scheme;
@@ -71,12 +71,19 @@ namespace ElbeTor.Tests
             Assert.Throws<Exception>(() => AllaRoSettings.ApplicationVersion = "1");
             Assert.Throws<Exception>(() => AllaRoSettings.ApplicationBundleId = string.Empty);
 
-            AllaRoSettings.Localization = "de";
-            Assert.Equal("de", AllaRoSettings.Localization);
-            AllaRoSettings.Localization = "PT-br";
-            Assert.Throws<Exception>(() => AllaRoSettings.Localization = "en-GB");
-            Assert.Throws<Exception>(() => AllaRoSettings.Localization = "xx-YY");
-            Assert.Equal("PT-br", AllaRoSettings.Localization);
+            try
+            {
+                AllaRoSettings.Localization = "de";
+                Assert.Equal("de", AllaRoSettings.Localization);
+                AllaRoSettings.Localization = "PT-br";
+                Assert.Throws<Exception>(() => AllaRoSettings.Localization = "en-GB");
+                Assert.Throws<Exception>(() => AllaRoSettings.Localization = "xx-YY");
+                Assert.Equal("PT-br", AllaRoSettings.Localization);
+            }
+            finally
+            {
+                AllaRoSettings.Localization = "en-US";
+            }
         }
 
         [Fact]
@@ -110,7 +117,7 @@ namespace ElbeTor.Tests
                 Thread.CurrentThread.CurrentUICulture = new CultureInfo("fr-FR");
                 Assert.Equal("0 day left", PluralRule.GetPluralStringForDays(0));
                 Thread.CurrentThread.CurrentUICulture = new CultureInfo("en-US");
-                Assert.Equal(string.Empty, PluralRule.GetPluralStringForDays(3));
+                Assert.Equal("3 day(s) left", PluralRule.GetPluralStringForDays(3));
             }
             finally
             {

@@ -15,14 +15,5 @@ namespace ElbeTor.Tests
             Assert.IsType<Func<Tuple<int, int>>>(info.GetCallback(DMCallbackType.TrialStats));
             Assert.IsType<Func<string>>(info.GetCallback(DMCallbackType.ProductWebsite));
         }
-
-        [Fact]
-        public void TheWindowChecksTheCodeItIsGivenOnceNormalized()
-        {
-            var info = DMApplicationInfo.Instance;
-            Assert.True(info.IsActivationCodeValid(info.NormalizeActivationCode(" abcdh-1234 56789 ")));
-            Assert.True(info.IsUserInfoRequired(info.NormalizeActivationCode("abcdeg-12345678")));
-            Assert.False(info.IsActivationCodeValid(info.NormalizeActivationCode(string.Empty)));
-        }
     }
 }

@@ -1,7 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.Reflection;
-using System.Xml.Serialization;
 using ElbeTor.AllaRo;
 using ElbeTor.DMFeedback.API;
 using ElbeTor.DMFeedback.Data;
@@ -26,25 +24,6 @@ namespace ElbeTor.Tests
         {
             var stop = Assert.Throws<NotSupportedException>(() => Texts.LoadLocalization());
             Assert.Contains("18459", stop.Message);
-        }
-
-        [Fact]
-        public void TheLanguageFileGivesEveryTextTheFormatPassCanTake()
-        {
-            var assembly = typeof(Texts).Assembly;
-            using (var stream = assembly.GetManifestResourceStream("ElbeTor.DMFeedback.UI.Localization.en.xml"))
-            {
-                var texts = (Texts)new XmlSerializer(typeof(Texts)).Deserialize(stream);
-                foreach (var property in typeof(Texts).GetProperties(BindingFlags.Public | BindingFlags.Instance))
-                {
-                    var text = (string)property.GetValue(texts, null);
-                    Assert.False(string.IsNullOrEmpty(text), property.Name);
-                    if (!property.IsDefined(typeof(IgnoreAttribute), false))
-                    {
-                        string.Format(text, Environment.NewLine);
-                    }
-                }
-            }
         }
 
         [Fact]

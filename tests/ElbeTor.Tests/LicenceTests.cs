@@ -2,6 +2,8 @@ using System;
 using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
+using System.Linq;
+using System.Reflection;
 using System.Runtime.InteropServices;
 using System.Threading;
 using ElbeTor.AllaRo;
@@ -33,11 +35,17 @@ namespace ElbeTor.Tests
                 { DelegateType.GetTrialTimeRemained, typeof(Func<long>) },
                 { DelegateType.GetRawTrialValue, typeof(Func<long>) },
             };
+            AllaRoSettings.ApplicationBundleId = "com.example.elbetor.tests";
             foreach (var pair in expected)
             {
                 Delegate found = ActivationFramework.Current.FindDelegate(pair.Key);
                 Assert.NotNull(found);
                 Assert.Equal(pair.Value, found.GetType());
+                // The emitted call runs as far as the client's constructor, which reads a hidden value.
+                object[] arguments = pair.Value.GetMethod("Invoke").GetParameters()
+                    .Select(p => p.ParameterType.IsValueType ? Activator.CreateInstance(p.ParameterType) : null).ToArray();
+                var stop = Assert.Throws<TargetInvocationException>(() => found.DynamicInvoke(arguments));
+                Assert.Contains("14678", stop.InnerException.Message);
             }
             Assert.Null(ActivationFramework.Current.FindDelegate(DelegateType.RemoveStoreValue));
         }

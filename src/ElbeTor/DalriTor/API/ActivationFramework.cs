@@ -259,7 +259,7 @@ namespace ElbeTor.DalriTor.API
                 }
             }
 
-            // Reached when no method in the assembly fits the shape for delegateType.
+            // Reached when no ActivationClient method fits the shape for delegateType.
             return null;
         }
 

@@ -5,7 +5,8 @@ namespace ElbeTor.DalriTor.UI.Localization
     /// <summary>
     /// The plural forms PluralRule picks by key. Each key has a form in days, one in the trial's raw
     /// time units (no LocalisationType flag) and an outer text that takes the formatted count; the
-    /// texts are in PluralResource.resx under the property names.
+    /// texts are in PluralResource.resx under the property names. The forms of rule 0 have key 0,
+    /// which is also the key of the languages PluralRule does not list.
     /// </summary>
     public static class PluralResource
     {
@@ -15,7 +16,7 @@ namespace ElbeTor.DalriTor.UI.Localization
         {
             get { return resourceManager ?? (resourceManager = new ResourceManager(typeof(PluralResource))); }
         }
-        [Ignore(InnerText = true), LocalisationType(Days = true)] public static int Local_Evaluation_day_or_days_1 { get { return 1; } }
+        [Ignore(InnerText = true), LocalisationType(Days = true)] public static int Local_Evaluation_day_or_days_1 { get { return 0; } }
         [Ignore(InnerText = true), LocalisationType(Days = true)] public static int Local_Evaluation_day_or_days_2 { get { return 2; } }
         [Ignore(InnerText = true), LocalisationType(Days = true)] public static int Local_Evaluation_day_or_days_3 { get { return 3; } }
         [Ignore(InnerText = true), LocalisationType(Days = true)] public static int Local_Evaluation_day_or_days_4 { get { return 4; } }
@@ -26,7 +27,7 @@ namespace ElbeTor.DalriTor.UI.Localization
         [Ignore(InnerText = true), LocalisationType(Days = true)] public static int Local_Evaluation_day_or_days_11 { get { return 11; } }
         [Ignore(InnerText = true), LocalisationType(Days = true)] public static int Local_Evaluation_day_or_days_12 { get { return 12; } }
         [Ignore(InnerText = true), LocalisationType(Days = true)] public static int Local_Evaluation_day_or_days_13 { get { return 13; } }
-        [Ignore(InnerText = true), LocalisationType] public static int Local_Evaluation_unit_or_units_1 { get { return 1; } }
+        [Ignore(InnerText = true), LocalisationType] public static int Local_Evaluation_unit_or_units_1 { get { return 0; } }
         [Ignore(InnerText = true), LocalisationType] public static int Local_Evaluation_unit_or_units_2 { get { return 2; } }
         [Ignore(InnerText = true), LocalisationType] public static int Local_Evaluation_unit_or_units_3 { get { return 3; } }
         [Ignore(InnerText = true), LocalisationType] public static int Local_Evaluation_unit_or_units_4 { get { return 4; } }
@@ -37,7 +38,7 @@ namespace ElbeTor.DalriTor.UI.Localization
         [Ignore(InnerText = true), LocalisationType] public static int Local_Evaluation_unit_or_units_11 { get { return 11; } }
         [Ignore(InnerText = true), LocalisationType] public static int Local_Evaluation_unit_or_units_12 { get { return 12; } }
         [Ignore(InnerText = true), LocalisationType] public static int Local_Evaluation_unit_or_units_13 { get { return 13; } }
-        [Ignore(OuterText = true)] public static int Local_Evaluation_left_1 { get { return 1; } }
+        [Ignore(OuterText = true)] public static int Local_Evaluation_left_1 { get { return 0; } }
         [Ignore(OuterText = true)] public static int Local_Evaluation_left_2 { get { return 2; } }
         [Ignore(OuterText = true)] public static int Local_Evaluation_left_3 { get { return 3; } }
         [Ignore(OuterText = true)] public static int Local_Evaluation_left_4 { get { return 4; } }
