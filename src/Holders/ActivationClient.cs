@@ -114,9 +114,10 @@ namespace Holders
 		public bool Stopped { get { return stopped; } }
 		public void SetStopped() { stopped = true; }
 		/// <summary>
-		/// The given value is stored after a fixed "1||" prefix; ContentType is sent as is on POST.
+		/// The given value is the multipart boundary, stored quoted in a multipart/form-data type;
+		/// ContentType is sent as is on POST.
 		/// </summary>
-		public void SetContentType(string value) { ContentType = "1||" + value; }
+		public void SetContentType(string value) { ContentType = "multipart/form-data; boundary=\"" + value + "\""; }
 
 		/// <summary>
 		/// A relative address is resolved against BaseUri, and an absolute one is used directly.

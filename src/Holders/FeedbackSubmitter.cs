@@ -89,9 +89,9 @@ namespace Holders
                 payload.preferences = "";
             }
 
-            // Elapsed time truncated to whole milliseconds and sent as text, e.g. 1.5 s gives
-            // "1500".
-            TimeSpan t = DateTimeOffset.Now - new DateTime(1970, 1, 1);
+            // Elapsed time since the Unix epoch (UTC) truncated to whole milliseconds and sent as
+            // text, e.g. 1.5 s gives "1500".
+            TimeSpan t = DateTimeOffset.Now - new DateTime(1970, 1, 1, 0, 0, 0, DateTimeKind.Utc);
             long timestamp = (long) t.TotalMilliseconds;
 
             payload.date = timestamp.ToString();

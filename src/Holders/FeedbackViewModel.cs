@@ -101,6 +101,8 @@ namespace Holders
                 Window lWindow = Application.Current.MainWindow;
             	CancelEventHandler lWindowClosing = window_Closing;
             	lWindow.Closing += lWindowClosing;
+            	// Unsubscribed when this window closes, so the main window doesn't keep it alive.
+            	windowControl.Closed += delegate { lWindow.Closing -= lWindowClosing; };
             }
             
             ElapsedEventHandler lTimerElapsed = timer_Elapsed;
@@ -509,13 +511,13 @@ namespace Holders
                     return;
                 }
 
-                // Names are copied into a list first, because removing from AttachedFiles while
+                // Paths are copied into a list first, because removing from AttachedFiles while
                 // enumerating it would throw InvalidOperationException.
-                List<string> lMissingFileNames = AttachedFiles.Where(aFile => !File.Exists(aFile.FilePath)).Select(aFile => aFile.FileName).ToList();
-                foreach (string lFileName in lMissingFileNames)
+                List<string> lMissingFilePaths = AttachedFiles.Where(aFile => !File.Exists(aFile.FilePath)).Select(aFile => aFile.FilePath).ToList();
+                foreach (string lFilePath in lMissingFilePaths)
                 {
-                    // Removal goes by display name, the same key the delete command receives.
-                    DeleteAttachedFile(lFileName);
+                    // Removal goes by path, the same key the delete command receives.
+                    DeleteAttachedFile(lFilePath);
                 }
             }
 
@@ -535,6 +537,8 @@ namespace Holders
             // this request.
             List<string> lAttachedFilePaths = AttachedFiles.Select(aFile => aFile.FilePath).ToList();
             ShowSendInBackGround = false;
+            // A cancel from an earlier send must not turn this send's failure into a silent save.
+            sendingCanceled = false;
             IsSending = true;
             // The background option appears only once the send has lasted one timer interval; the
             // timer is stopped on completion.
@@ -611,15 +615,15 @@ namespace Holders
 
         private void DeleteAttachedFile(object obj)
         {
-            // The parameter is the file name as shown, not the path; the first attachment with
-            // that name is removed.
+            // The parameter is the attachment's path, not the file name as shown, since two
+            // attachments may share a name; AttachFile keeps paths unique.
             if (obj == null)
             {
                 return;
             }
 
-            string lFileName = obj.ToString();
-            AttachedFile lAttachedFile = AttachedFiles.FirstOrDefault(aFile => aFile.FileName == lFileName);
+            string lFilePath = obj.ToString();
+            AttachedFile lAttachedFile = AttachedFiles.FirstOrDefault(aFile => aFile.FilePath == lFilePath);
             if (lAttachedFile != null)
             {
                 AttachedFiles.Remove(lAttachedFile);

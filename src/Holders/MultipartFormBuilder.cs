@@ -95,7 +95,12 @@ namespace Holders
                 // Rewinding first means a stream that was already read is still sent from its
                 // start.
                 file.Value.Seek(0, SeekOrigin.Begin);
-                file.Value.Read(buffer, 0, buffer.Length);
+                // A single Read may return fewer bytes than asked, so reading goes on until the
+                // buffer is full or the stream ends.
+                for (int offset = 0, read = 1; read > 0 && offset < buffer.Length; offset += read)
+                {
+                    read = file.Value.Read(buffer, offset, buffer.Length - offset);
+                }
                 stream.Write(buffer, 0, buffer.Length);
             }
         }

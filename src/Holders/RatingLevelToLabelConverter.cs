@@ -1,6 +1,7 @@
 using System;
 using System.Windows.Data;
 using System.Windows.Media;
+using System.Windows.Media.Imaging;
 using ElbeTor;
 using ElbeTor.DMFeedback;
 using ElbeTor.DMFeedback.UI;
@@ -17,9 +18,9 @@ namespace Holders
             // mouse leave.
             if (Const.INTEREST_DEFAULT - level == 0)
             {
-                return (Brush)new BrushConverter().ConvertFromString("../pack://application:,,,/ElbeTor;component/DMFeedback/UI/Resources/FeedBackStar3.png");
+                return new ImageBrush(new BitmapImage(new Uri("pack://application:,,,/ElbeTor;component/DMFeedback/UI/Resources/FeedBackStar3.png")));
             }
-            return (Brush)new BrushConverter().ConvertFromString("../pack://application:,,,/ElbeTor;component/DMFeedback/UI/Resources/FeedBackStar3.png");
+            return new ImageBrush(new BitmapImage(new Uri("pack://application:,,,/ElbeTor;component/DMFeedback/UI/Resources/FeedBackStar3.png")));
         }
 
         public object ConvertBack(object value, Type targetType, object parameter, System.Globalization.CultureInfo culture)

@@ -6,14 +6,14 @@ namespace Holders
 {
     /// <summary>
     /// Setting IsSet to true resets the event so waiting threads block; false sets it and releases
-    /// them. A new gate reports false yet its event starts unsignaled.
+    /// them. A new gate reports false and its event starts signaled, so waits on it return.
     /// </summary>
     internal class SignalGate
     {
         public SignalGate()
         {
             syncRoot = new object();
-            gateEvent = new ManualResetEvent(false);
+            gateEvent = new ManualResetEvent(true);
         }
         public bool IsSet
         {

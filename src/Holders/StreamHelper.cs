@@ -52,6 +52,12 @@ namespace Holders
             // wrapping to a negative or short length.
             byte[] buffer = ByteArrayFactory.CreateByteArray(checked((int)SingletonHolder54.Call(stream)));
             int bytesRead = Probe005.Call(stream, buffer, ConstantPool.ReadInt32(6128), (int)ByteArrayLength.CountOfBytes(buffer));
+            // A single read may return fewer bytes than asked, as network and buffered streams do,
+            // so reading goes on until the buffer is full or the stream ends.
+            for (int read = bytesRead; read > 0 && bytesRead < buffer.Length; bytesRead += read)
+            {
+                read = Probe005.Call(stream, buffer, ConstantPool.ReadInt32(6128) + bytesRead, (int)ByteArrayLength.CountOfBytes(buffer) - bytesRead);
+            }
             return buffer;
         }
 

@@ -143,8 +143,9 @@ namespace Holders
                 // The list is created before the query, so a WMI failure still leaves an empty
                 // list rather than null.
                 VideoCards = new List<VideoCard>();
-                var searcher = new ManagementObjectSearcher("SELECT Name, AdapterRAM FROM Win32_VideoController");
-                foreach (ManagementBaseObject controller in searcher.Get())
+                using (var searcher = new ManagementObjectSearcher("SELECT Name, AdapterRAM FROM Win32_VideoController"))
+                using (ManagementObjectCollection controllers = searcher.Get())
+                foreach (ManagementBaseObject controller in controllers)
                 {
                     var videoCard = new VideoCard();
                     videoCard.VideoCardName = controller["Name"].ToString();

@@ -55,11 +55,12 @@ namespace Holders
             this.ReleaseNotesCloseCommand = new DelegateCommand(ReleaseNotesClose);
             this.ReleaseNotesSkipVersionCommand = new DelegateCommand(ReleaseNotesSkipVersion);
             this.ReleaseNotesMoreInfoCommand = new DelegateCommand(ReleaseNotesMoreInfo);
-            // When update info is passed in, its details are shown at once, but a fresh check
-            // still runs below and may replace them.
+            // When update info is passed in, its details are shown and install, skip and more-info
+            // act on it at once, but a fresh check still runs below and may replace it.
             if (updateInfo != null)
             {
                 CurrentState = SlotMode.VersionDownload;
+                _currentUpdateInfo = updateInfo;
                 LoadInfo(updateInfo);
             }
             else
@@ -85,16 +86,16 @@ namespace Holders
             }
             if (e.Reason == UpdateCheckResults.UpdateExist)
             {
-                // This is the only place _currentUpdateInfo is assigned; install, skip and
-                // more-info all read it.
+                // Besides the constructor, this is the only place _currentUpdateInfo is assigned;
+                // install, skip and more-info all read it.
                 _currentUpdateInfo = e.FinalUpdateRss;
                 LoadInfo(_currentUpdateInfo);
             }
-            // Every result other than CheckError and ParseError sets HasDownloadError. Of those
-            // results, only ConnectionProblem moves to the error display here.
-            if (e.Reason != UpdateCheckResults.CheckError)
+            // Every failed result sets HasDownloadError, and all but ValidationError move to the
+            // error display here.
+            if (e.Reason != UpdateCheckResults.UpdateDoesNotExist)
             {
-                if (e.Reason != UpdateCheckResults.ParseError)
+                if (e.Reason != UpdateCheckResults.UpdateExist)
                 {
                     HasDownloadError = true;
                     switch (e.Reason)

@@ -81,8 +81,8 @@ namespace Holders
 
                             // Only a reported 4.90 is overridden. A non-empty registry value is
                             // split on '.' into major and minor. A value that isn't numeric, or
-                            // has no dot, throws into the outer catch and leaves Unknown. A server
-                            // product type then forces 5.2 regardless.
+                            // has no dot, throws into the outer catch and leaves Unknown. A
+                            // non-empty server product type then forces 5.2 regardless.
                             if (v == 4 && m == 90)
                             {
                                 var c = ReadRegistryValue(@"SYSTEM\CurrentControlSet\Control\ProductOptions", "ProductType", "");
@@ -92,7 +92,7 @@ namespace Holders
                                     v = Convert.ToInt32(a[0]);
                                     m = Convert.ToInt32(a[1]);
                                 }
-                                if (IsServerProductType())
+                                if (!string.IsNullOrEmpty(c) && IsServerProductType())
                                 {
                                     v = 5;
                                     m = 2;
@@ -173,12 +173,12 @@ namespace Holders
                                                     cachedVersion = StatusCode2.WindowsXp;//Windows XP
                                                     break;
                                                 case 2:
-                                                    // For 5.2 the mapping differs: 0 gives Server 2003,
-                                                    // 1 or 2 gives Server 2003 R2, and 3 matches
-                                                    // nothing.
-                                                    if (productType == 0)
+                                                    // For 5.2, 1 (XP Professional x64) gives Server 2003;
+                                                    // 2 or 3 gives Server 2003 R2 when the system reports
+                                                    // SM_SERVERR2 (89), else Server 2003.
+                                                    if (productType == 1 || ((productType == 2 || productType == 3) && NativeMethods.GetSystemMetrics(89) == 0))
                                                         cachedVersion = StatusCode2.WindowsServer2003;//Windows XP Professional x64 / Server 2003
-                                                    else if(productType == 1 || productType == 2)
+                                                    else if(productType == 2 || productType == 3)
                                                         cachedVersion = StatusCode2.WindowsServer2003R2;//Windows Server 2003 R2
                                                     break;
                                             }
@@ -365,11 +365,11 @@ namespace Holders
 
                         switch (systemInfo.ProcessorArchitecture)
                         {
-                            case (byte)20:
+                            case (byte)0:
                                 cachedArchitecture = TargetArchitecture.X86;
                                 break;
-                            case (byte)21:
-                            case (byte)22:
+                            case (byte)9:
+                            case (byte)6:
                                 cachedArchitecture = TargetArchitecture.X64;
                                 break;
                             default:
@@ -389,9 +389,9 @@ namespace Holders
         #region CPU Architecture
         static VirtualMachineKind? cachedKind = null;
         /// <summary>
-        /// Reads the first processor's Architecture value as text and matches on uppercase
-        /// substrings in the order below, so an earlier match wins. Every path, including an
-        /// exception, caches a value, so the query runs once.
+        /// Reads the first processor's Architecture value as text, a numeric code (0 x86, 9 x64,
+        /// 5 or 12 ARM, 6 Itanium), and matches it below. Every path, including an exception,
+        /// caches a value, so the query runs once.
         /// </summary>
         public static VirtualMachineKind Product
         {
@@ -407,19 +407,19 @@ namespace Holders
                         {
                             processorResult = processorResult.ToUpper(); //Turn Result to Upper
 
-                            if (processorResult.Contains("X86"))  //Is x86
+                            if (processorResult == "0")  //Is x86
                             {
                                 cachedKind = VirtualMachineKind.x86;
                             }
-                            else if (processorResult.Contains("X64"))  //Is x64
+                            else if (processorResult == "9")  //Is x64
                             {
                                 cachedKind = VirtualMachineKind.x64;
                             }
-                            else if (processorResult.Contains("ARM"))  //Is ARM.
+                            else if (processorResult == "5" || processorResult == "12")  //Is ARM.
                             {
                                 cachedKind = VirtualMachineKind.aArch;
                             }
-                            else if (processorResult.Contains("IA64"))  //Is Itanium
+                            else if (processorResult == "6")  //Is Itanium
                             {
                                 cachedKind = VirtualMachineKind.iA64;
                             }
@@ -465,8 +465,9 @@ namespace Holders
         /// </summary>
         public static string QueryFirstWmiValue()
         {
-            ManagementObjectSearcher searcher = new ManagementObjectSearcher("root\\CIMV2", "SELECT * FROM Win32_BaseBoard");
-            foreach (ManagementObject queryObj in searcher.Get())
+            using (ManagementObjectSearcher searcher = new ManagementObjectSearcher("root\\CIMV2", "SELECT * FROM Win32_BaseBoard"))
+            using (ManagementObjectCollection boards = searcher.Get())
+            foreach (ManagementObject queryObj in boards)
             {
                 try
                 {
@@ -483,8 +484,9 @@ namespace Holders
         /// </summary>
         public static string QueryWmiOsCaption()
         {
-            ManagementObjectSearcher myProcessorObject = new ManagementObjectSearcher("root\\CIMV2", "select * from Win32_Processor");
-            foreach (ManagementObject obj in myProcessorObject.Get())
+            using (ManagementObjectSearcher myProcessorObject = new ManagementObjectSearcher("root\\CIMV2", "select * from Win32_Processor"))
+            using (ManagementObjectCollection processors = myProcessorObject.Get())
+            foreach (ManagementObject obj in processors)
             {
                 try
                 {
@@ -499,7 +501,7 @@ namespace Holders
         #region Total Memory
         /// <summary>
         /// Sums Capacity over all memory modules, in bytes. A module whose value fails to convert
-        /// is skipped. A failed query, or no modules, yields 0.
+        /// is skipped. A failed query, or no modules, falls back to the OS-reported total.
         /// </summary>
         public static ulong GetTotalPhysicalMemory()
         {
@@ -507,9 +509,9 @@ namespace Holders
 
             try
             {
-                var memorySearcher = new ManagementObjectSearcher("SELECT * FROM Win32_PhysicalMemory");
-
-                foreach (ManagementObject memoryModule in memorySearcher.Get())
+                using (var memorySearcher = new ManagementObjectSearcher("SELECT * FROM Win32_PhysicalMemory"))
+                using (ManagementObjectCollection memoryModules = memorySearcher.Get())
+                foreach (ManagementObject memoryModule in memoryModules)
                 {
                     try
                     {
@@ -520,9 +522,9 @@ namespace Holders
             }
             catch { }
 
-            // Only when the summed total equals exactly this value is it replaced. It becomes the
-            // OS-reported total, or the fixed value below if that call fails.
-            if (totalMemory == (ulong)16232914944)
+            // When no module was summed, the total becomes the OS-reported one, or the fixed value
+            // below if that call fails.
+            if (totalMemory == 0)
             {
                 var info = new NativeMethods.MemoryStatusEx();
                 // GlobalMemoryStatusEx requires Length to hold the structure size before the call.

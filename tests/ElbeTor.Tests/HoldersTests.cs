@@ -12,6 +12,7 @@ namespace ElbeTor.Tests
         public void SignalGateHoldsWaitersOnlyWhileSet()
         {
             var gate = new SignalGate();
+            Assert.True(gate.Wait(50));
             gate.IsSet = true;
             Assert.False(gate.Wait(50));
             var waiter = Task.Run(() => gate.WaitIfSet(5000));
@@ -30,7 +31,8 @@ namespace ElbeTor.Tests
             Assert.Equal(TargetArchitecture.Unknown, WindowsInfo.Edition);
             Assert.Equal(VirtualMachineKind.Unknown, WindowsInfo.Product);
             Assert.False(WindowsInfo.IsWindowsNt);
-            Assert.Equal(0UL, WindowsInfo.GetTotalPhysicalMemory());
+            // With no memory modules found, the total falls back to the OS-reported one, a Windows call.
+            Assert.ThrowsAny<TypeLoadException>(() => WindowsInfo.GetTotalPhysicalMemory());
         }
     }
 }
