@@ -107,14 +107,14 @@ namespace ElbeTor.AllaRo.UI.Common
             // Any unlisted value, including YesNoCancel, shows all three.
             switch (button)
             {
-                // OK and OKCancel share this branch, so only YesButton shows and a click reports
-                // MessageBoxResult.Yes.
+                // OK and OKCancel share this branch, so YesButton stands for OK and a click reports
+                // MessageBoxResult.Yes; CancelButton shows only for OKCancel.
                 case MessageBoxButton.OK:
                 case MessageBoxButton.OKCancel:
                     this.YesButton.Visibility = Visibility.Visible;
                     var t1 = this.YesButton.Focus();
                     this.NoButton.Visibility = Visibility.Collapsed;
-                    this.CancelButton.Visibility = Visibility.Collapsed;
+                    this.CancelButton.Visibility = button == MessageBoxButton.OKCancel ? Visibility.Visible : Visibility.Collapsed;
                     break;
                 case MessageBoxButton.YesNo:
                     this.YesButton.Visibility = Visibility.Visible;

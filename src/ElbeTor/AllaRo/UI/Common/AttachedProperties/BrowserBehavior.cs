@@ -1,5 +1,6 @@
 using System.Windows.Controls;
 using System.Windows;
+using System.Windows.Navigation;
 
 namespace ElbeTor.AllaRo.UI.Common.AttachedProperties
 {
@@ -24,16 +25,21 @@ namespace ElbeTor.AllaRo.UI.Common.AttachedProperties
                 // A null value falls back to an empty string, so clearing the binding still
                 // navigates, to a blank page.
                 webBrowser.NavigateToString(e.NewValue as string ?? "");
-                webBrowser.Navigated += delegate
-                {
-                    // window.external resolves to the browser's ObjectForScripting, which must
-                    // expose a three-argument OnError. Returning true keeps the browser from
-                    // showing its own script-error handling.
-                    webBrowser.InvokeScript("eval", new object[] { "document.open();window.onerror = function(errorMsg, url, lineNumber) { window.external.OnError(errorMsg, url, lineNumber); return true; };", "" });
-                    string script = "";
-                    webBrowser.InvokeScript("eval", new object[] { script, "" });
-                };
+                // Removed first, so each change leaves one handler on the browser, not one more.
+                webBrowser.Navigated -= OnNavigated;
+                webBrowser.Navigated += OnNavigated;
             }
+        }
+
+        private static void OnNavigated(object sender, NavigationEventArgs e)
+        {
+            var webBrowser = (WebBrowser)sender;
+            // window.external resolves to the browser's ObjectForScripting, which must
+            // expose a three-argument OnError. Returning true keeps the browser from
+            // showing its own script-error handling.
+            webBrowser.InvokeScript("eval", new object[] { "document.open();window.onerror = function(errorMsg, url, lineNumber) { window.external.OnError(errorMsg, url, lineNumber); return true; };", "" });
+            string script = "";
+            webBrowser.InvokeScript("eval", new object[] { script, "" });
         }
 
         [AttachedPropertyBrowsableForType(typeof(WebBrowser))]
@@ -57,12 +63,8 @@ namespace ElbeTor.AllaRo.UI.Common.AttachedProperties
             if (webBrowser != null)
             {
                 webBrowser.NavigateToString(e.NewValue as string ?? "");
-                webBrowser.Navigated += delegate
-                {
-                    webBrowser.InvokeScript("eval", new object[] { "document.open();window.onerror = function(errorMsg, url, lineNumber) { window.external.OnError(errorMsg, url, lineNumber); return true; };", "" });
-                    string script = "";
-                    webBrowser.InvokeScript("eval", new object[] { script, "" });
-                };
+                webBrowser.Navigated -= OnNavigated;
+                webBrowser.Navigated += OnNavigated;
             }
         }
     }

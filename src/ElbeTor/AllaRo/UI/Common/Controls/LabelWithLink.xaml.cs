@@ -77,7 +77,7 @@ namespace ElbeTor.AllaRo.UI.Common.Controls
                 // Stop the current display
                 labelWithLink.ContentPanel.Children.Clear();
 
-                string input = dependencyPropertyChangedEventArgs.NewValue.ToString();
+                string input = dependencyPropertyChangedEventArgs.NewValue as string ?? string.Empty;
 
                 List<string> links = new List<string>();
                 List<string> fragments = new List<string>();

@@ -186,7 +186,7 @@ namespace ElbeTor.AllaRo.UI.Common.Helpers
 
         /// <summary>
         /// Appends the inlines parsed from text to textBlock and keeps its existing inlines. text
-        /// goes inside a Section root with the presentation namespace as default and xml:space
+        /// goes inside a TextBlock root with the presentation namespace as default and xml:space
         /// preserve. It therefore needs no namespace declarations of its own, and its spaces and
         /// line breaks are kept. Malformed markup makes XamlReader.Load throw to the caller.
         /// </summary>
@@ -197,9 +197,9 @@ namespace ElbeTor.AllaRo.UI.Common.Helpers
             context.XmlnsDictionary.Add("", "http://schemas.microsoft.com/winfx/2006/xaml/presentation");
 
             text =
-                "<Section xmlns=\"http://schemas.microsoft.com/winfx/2006/xaml/presentation\" xml:space=\"preserve\">" +
+                "<TextBlock xmlns=\"http://schemas.microsoft.com/winfx/2006/xaml/presentation\" xml:space=\"preserve\">" +
                     text +
-                "</Section>";
+                "</TextBlock>";
 
             MemoryStream stream = new MemoryStream();
             var writer = new StreamWriter(stream);

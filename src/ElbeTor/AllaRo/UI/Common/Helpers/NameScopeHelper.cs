@@ -10,7 +10,7 @@ namespace ElbeTor.AllaRo.UI.Common.Helpers
 {
     /// <summary>
     /// An INameScope that holds no names itself. Every call goes to the nearest name scope found
-    /// from the owner upward, including the owner's own.
+    /// from the owner upward, including the owner's own, other than this helper.
     /// </summary>
     public class NameScopeHelper : INameScope
     {
@@ -93,9 +93,9 @@ namespace ElbeTor.AllaRo.UI.Common.Helpers
                 if (nameScopeFromSearchScope != null)
                 {
                     Type type = typeof(NameScope);
-                    // Reads NameScope's non-public _table field by reflection. If the field is
+                    // Reads NameScope's non-public _nameMap field by reflection. If the field is
                     // missing or not a HybridDictionary, the empty string is returned.
-                    FieldInfo dictionaryFieldInfo = type.GetField("_table", BindingFlags.Instance | BindingFlags.NonPublic);
+                    FieldInfo dictionaryFieldInfo = type.GetField("_nameMap", BindingFlags.Instance | BindingFlags.NonPublic);
 
                     if (dictionaryFieldInfo != null)
                     {
@@ -127,7 +127,8 @@ namespace ElbeTor.AllaRo.UI.Common.Helpers
             while (null != element)
             {
                 INameScope nameScope = NameScope.GetNameScope(element);
-                if (nameScope != null)
+                // This helper set as a scope is passed over, as forwarding to itself never ends.
+                if (nameScope != null && nameScope != this)
                 {
                     return nameScope;
                 }

@@ -25,8 +25,8 @@ namespace ElbeTor.AllaRo.UI.Common.Helpers
             {
                 var window = Application.Current.Windows[i];
 
-                // activate the window if it's active
-                if (!window.IsActive)
+                // activate the window if it's shown
+                if (!window.IsVisible)
                     continue;
                 if (!window.ShowInTaskbar)
                     continue;

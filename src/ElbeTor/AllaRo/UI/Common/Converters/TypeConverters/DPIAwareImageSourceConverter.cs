@@ -77,6 +77,11 @@ namespace ElbeTor.AllaRo.UI.Common.Converters.TypeConverters
                     ImageSourceLocation resolved = Resolve(context, value);
                     uri = resolved.BaseUri == null ? resolved.SourceUri :
                                              new Uri(resolved.BaseUri, resolved.SourceUri);
+                }
+                // A relative uri, left so without a context or IUriContext, has no path for
+                // UriBuilder and goes to the base converter as it is.
+                if (uri != null && uri.IsAbsoluteUri)
+                {
                     UriBuilder builder = new UriBuilder(uri);
                     path = builder.Path;
                     fileName = System.IO.Path.GetFileName(path);
@@ -119,8 +124,8 @@ namespace ElbeTor.AllaRo.UI.Common.Converters.TypeConverters
 
             if (imageSource == null)
             {
-                // Also reached for empty strings, other value types, or when no density-specific
-                // file could be loaded. The original value is then converted without any dpi
+                // Also reached for empty strings, other value types, relative uris without a base, or
+                // when no density-specific file could be loaded. The original value is then converted without any dpi
                 // suffix.
                 return base.ConvertFrom(context, culture, value);
             }
