@@ -124,9 +124,9 @@ namespace ElbeTor.AllaRo.UI.Common.Converters.TypeConverters
 
             if (imageSource == null)
             {
-                // Also reached for empty strings, other value types, relative uris without a base, or
-                // when no density-specific file could be loaded. The original value is then converted without any dpi
-                // suffix.
+                // Also reached for empty strings, other value types, relative uris without a base,
+                // or when no density-specific file could be loaded. The original value is then
+                // converted without any dpi suffix.
                 return base.ConvertFrom(context, culture, value);
             }
             return imageSource;
