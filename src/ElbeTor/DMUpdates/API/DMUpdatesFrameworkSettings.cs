@@ -122,11 +122,11 @@ namespace ElbeTor.DMUpdates.API
                 else
                 {
                     object res = key.GetValue("IsSilentlyCheckForUpdates");
+                    key.Close();
                     if (res == null)
                         return null;
                     else
                     {
-                        key.Close();
                         return bool.Parse((String)res);
                     }
                 }

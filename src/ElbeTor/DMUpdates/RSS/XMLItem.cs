@@ -126,10 +126,10 @@ namespace ElbeTor.DMUpdates.RSS
 					// query.
 					XmlNode[] array = xmlNodeList.Cast<XmlNode>().ToArray<XmlNode>();
 					XmlNode xmlNode = array.FirstOrDefault(predicate);
-					if (xmlNode == null)
+					// The shortened name is tried only when the culture name is long enough; the
+					// invariant culture's name is empty, so it goes on to the later fallbacks.
+					if (xmlNode == null && expectedValue.Length >= ConstantPool.ReadInt32(8476) + ConstantPool.ReadInt32(8480))
 					{
-						// Substring throws ArgumentOutOfRangeException when the culture name is
-						// shorter than the requested range.
 						expectedValue = expectedValue.Substring(ConstantPool.ReadInt32(8476), ConstantPool.ReadInt32(8480));
 						Func<XmlNode, bool> predicate2 = delegate(XmlNode node)
 						{

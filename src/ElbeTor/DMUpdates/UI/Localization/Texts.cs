@@ -81,8 +81,8 @@ namespace ElbeTor.DMUpdates.UI.Localization
 
             // Since en-US is the default, that resource must be embedded for loading to succeed.
             string finalLangFile = string.Format(@"ElbeTor.DMUpdates.UI.Localization.Texts.{0}.xml", res);
-            Stream xmlLang = typeof(Texts).Assembly.GetManifestResourceStream(finalLangFile);
-            _current = serializer.Deserialize(xmlLang) as Texts;
+            using (Stream xmlLang = typeof(Texts).Assembly.GetManifestResourceStream(finalLangFile))
+                _current = serializer.Deserialize(xmlLang) as Texts;
 
             var props = typeof(Texts).GetProperties(BindingFlags.Public | BindingFlags.Instance);
 
