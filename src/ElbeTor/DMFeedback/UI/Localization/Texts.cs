@@ -98,7 +98,8 @@ namespace ElbeTor.DMFeedback.UI.Localization
 
             // The shared instance is replaced before the newline pass runs. If that pass throws
             // partway through, Current holds a partly formatted object.
-            _current = (Texts)serializer.Deserialize(stream);
+            using (stream)
+                _current = (Texts)serializer.Deserialize(stream);
 
             // Only public instance properties are visited, so the static Current is not. Every
             // visited property is cast to string below, so a new non-string public property must
