@@ -89,10 +89,10 @@ namespace ElbeTor.Tests
         [Fact]
         public void TextsFallBackToTheEmbeddedEnglishFile()
         {
-            var culture = Thread.CurrentThread.CurrentCulture;
+            var culture = Thread.CurrentThread.CurrentUICulture;
             try
             {
-                Thread.CurrentThread.CurrentCulture = new CultureInfo("fr-FR");
+                Thread.CurrentThread.CurrentUICulture = new CultureInfo("fr-FR");
                 Texts.LoadLocalization();
                 Assert.Equal("Activate", Texts.Current.ButtonTitle_Activate);
                 Assert.Equal("{0} days", Texts.Current.ViewTitle_DaysReminder_PluralForm1);
@@ -100,7 +100,7 @@ namespace ElbeTor.Tests
             }
             finally
             {
-                Thread.CurrentThread.CurrentCulture = culture;
+                Thread.CurrentThread.CurrentUICulture = culture;
             }
         }
 

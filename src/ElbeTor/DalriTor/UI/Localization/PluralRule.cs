@@ -64,8 +64,8 @@ namespace ElbeTor.DalriTor.UI.Localization
 					break;
 									
 				case PluralForms.CMPluralRule2:
-					// Zero and 1 both give _4.
-					day_or_days_key = daysCount > 1 
+					// Only 1 gives _4; zero takes the plural _5.
+					day_or_days_key = daysCount != 1 
 					    ? PluralResource.Local_Evaluation_day_or_days_5
 						: PluralResource.Local_Evaluation_day_or_days_4;
 					break;
@@ -81,9 +81,9 @@ namespace ElbeTor.DalriTor.UI.Localization
 					break;
 				
 				case PluralForms.CMPluralRule9:
-					// Rule 9 tests exactly 1, so 21 gives _11, not _12. Values 2–9 and 22–29 give
-					// _13; 10–20 give _11.
-					day_or_days_key = daysCount == 1 
+					// Rule 9: 1, 21, 31 give _12 (11 does not). Values 2–9 and 22–29 give
+					// _13; 0 and 10–20 give _11.
+					day_or_days_key = (daysCount % 10 == 1 && daysCount % 100 != 11) 
 						? PluralResource.Local_Evaluation_day_or_days_12
 						: ((daysCount % 10 >= 2 && daysCount % 10 <= 9 && (daysCount % 100 < 11 || daysCount % 100 > 19)) 
 						   ? PluralResource.Local_Evaluation_day_or_days_13 

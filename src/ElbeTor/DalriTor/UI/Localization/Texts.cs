@@ -92,20 +92,20 @@ namespace ElbeTor.DalriTor.UI.Localization
         /// <summary>
         /// Picks one embedded XML resource for the current UI culture, deserializes it and replaces
         /// the cached instance returned by Current. Matching tries three candidates in turn: the
-        /// current culture's two-letter language, the two-letter language of its specific culture,
+        /// current UI culture's two-letter language, the two-letter language of its specific culture,
         /// then the full specific culture name.
         /// </summary>
         public static void LoadLocalization()
         {
-            var lang = CultureInfo.CurrentCulture.TwoLetterISOLanguageName;
+            var lang = CultureInfo.CurrentUICulture.TwoLetterISOLanguageName;
             // Only manifest resources whose name contains "i18n.resw" are candidates. The query is
             // deferred, so each later Where or First scans the resource names again.
             var locale = typeof(Texts).Assembly.GetManifestResourceNames().Where(s => s.IndexOf("i18n.resw") > -1);
             var langOfAssembliesDefault = "";    // default language eg fr-FR or es-419 
 
             // A candidate counts only if a resource name contains both "DalriTor" and the code, as
-            // a case-insensitive substring anywhere in the name.
-            if (locale.Where(l => l.IndexOf("DalriTor") > -1).Where(l => l.IndexOf(lang, StringComparison.OrdinalIgnoreCase) > -1).Count() > 0)
+            // a case-insensitive dot-delimited part of the name (eg ".fr-FR.").
+            if (locale.Where(l => l.IndexOf("DalriTor") > -1).Where(l => l.IndexOf("." + lang + ".", StringComparison.OrdinalIgnoreCase) > -1).Count() > 0)
             {
                 langOfAssembliesDefault = lang;
             }
@@ -116,28 +116,29 @@ namespace ElbeTor.DalriTor.UI.Localization
                 var culture2 = CultureInfo.CreateSpecificCulture(lang);     // culture2 = fr-FR or es-419
                 var twoLetters = culture2.TwoLetterISOLanguageName;         // TwoLetterISOLanguageName = fr or es
 
-                if (locale.Where(l => l.IndexOf("DalriTor") > -1).Where(l => l.IndexOf(twoLetters, StringComparison.OrdinalIgnoreCase) > -1).Count() > 0)
+                if (locale.Where(l => l.IndexOf("DalriTor") > -1).Where(l => l.IndexOf("." + twoLetters + ".", StringComparison.OrdinalIgnoreCase) > -1).Count() > 0)
                 {
                     langOfAssembliesDefault = twoLetters;
                 }
-                else if (locale.Where(l => l.IndexOf("DalriTor") > -1).Where(l => l.IndexOf(culture2.ToString(), StringComparison.OrdinalIgnoreCase) > -1).Count() > 0)
+                else if (locale.Where(l => l.IndexOf("DalriTor") > -1).Where(l => l.IndexOf("." + culture2.ToString() + ".", StringComparison.OrdinalIgnoreCase) > -1).Count() > 0)
                 {
                     langOfAssembliesDefault = culture2.ToString();
                 }
             }
 
-            // First throws InvalidOperationException if no "i18n.resw" resource name contains the
-            // chosen code. This lookup does not filter on "DalriTor", so the first matching
-            // resource in manifest order is used.
-            Stream xmlZZZZZZZZZZZ = typeof(Texts).Assembly.GetManifestResourceStream(locale.First(l => l.ToLower().IndexOf(langOfAssembliesDefault.ToLower()) > -1));
+            // Takes the "DalriTor" resource matched above; with no code chosen, the first "DalriTor"
+            // "i18n.resw" resource in manifest order. First throws InvalidOperationException if
+            // there is none.
+            Stream xmlZZZZZZZZZZZ = typeof(Texts).Assembly.GetManifestResourceStream(locale.First(l => l.IndexOf("DalriTor") > -1 && (langOfAssembliesDefault == "" || l.IndexOf("." + langOfAssembliesDefault + ".", StringComparison.OrdinalIgnoreCase) > -1)));
 
             // The serializer expects a root element named after the type. Elements missing from
             // the resource leave their property null.
             XmlSerializer serializer = new XmlSerializer(typeof(Texts));
 
             // Overwrites any instance already cached, so callers of Current see the newly loaded
-            // language from here on.
-            _current = (Texts)serializer.Deserialize(xmlZZZZZZZZZZZ);
+            // language from here on. The stream is closed afterwards, also when this throws.
+            using (xmlZZZZZZZZZZZ)
+                _current = (Texts)serializer.Deserialize(xmlZZZZZZZZZZZ);
 
             // Current is static, so the Instance flag leaves it out of this loop.
             PropertyInfo[] properties = typeof(Texts).GetProperties(BindingFlags.Instance | BindingFlags.Public);
