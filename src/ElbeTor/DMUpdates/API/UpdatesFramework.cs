@@ -139,12 +139,14 @@ namespace ElbeTor.DMUpdates.API
                 // A file that fails the Authenticode check, or makes the check throw, never
                 // reaches DownloadCompleted. It is deleted and reported as canceled instead. The
                 // write stream is closed first: the check and the delete need the whole file and
-                // no open handle on it.
+                // no open handle on it. A failed transfer is not checked: its partial file is
+                // deleted and DownloadCompleted gets no arguments, which the dialog shows as a
+                // download error.
                 _updateFileStream.Dispose();
                 bool signatureValid = false;
                 try
                 {
-                    signatureValid = Helper.AuthenticodeTools.IsTrusted(_updateFilePath);
+                    signatureValid = e.Succeeded && Helper.AuthenticodeTools.IsTrusted(_updateFilePath);
                 }
                 catch
                 {
@@ -157,7 +159,10 @@ namespace ElbeTor.DMUpdates.API
                         File.Delete(_updateFilePath);
                     }
                     catch { };
-                    RaiseDownloadCanceled(new Args.DownloadCanceldEventArgs());
+                    if (!e.Succeeded)
+                        RaiseDownloadCompleted(null);
+                    else
+                        RaiseDownloadCanceled(new Args.DownloadCanceldEventArgs());
                     return;
                 }
                 RaiseDownloadCompleted(new Args.DownloadCompletedEventArgs(signatureValid));
