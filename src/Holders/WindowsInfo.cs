@@ -176,10 +176,10 @@ namespace Holders
                                                     // For 5.2, 1 (XP Professional x64) gives Server 2003;
                                                     // 2 or 3 gives Server 2003 R2 when the system reports
                                                     // SM_SERVERR2 (89), else Server 2003.
-                                                    if (productType == 1 || ((productType == 2 || productType == 3) && NativeMethods.GetSystemMetrics(89) == 0))
-                                                        cachedVersion = StatusCode2.WindowsServer2003;//Windows XP Professional x64 / Server 2003
+                                                    if (productType == 1)
+                                                        cachedVersion = StatusCode2.WindowsServer2003;//Windows XP Professional x64
                                                     else if(productType == 2 || productType == 3)
-                                                        cachedVersion = StatusCode2.WindowsServer2003R2;//Windows Server 2003 R2
+                                                        cachedVersion = NativeMethods.GetSystemMetrics(89) != 0 ? StatusCode2.WindowsServer2003R2 : StatusCode2.WindowsServer2003;//Windows Server 2003 R2 / Server 2003
                                                     break;
                                             }
                                             break;
